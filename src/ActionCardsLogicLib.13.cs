@@ -276,6 +276,5 @@ public partial class ActionCardsLogicLib : MonoBehaviour
     }
 
 
-    public static ActionCardsLogicLib _instance = null;
 
 }

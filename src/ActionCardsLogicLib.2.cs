@@ -5,7 +5,6 @@ using System.Linq;
 using Firebase;
 using Firebase.Auth;
 using ArabicSupport;
-using LitJSON;
 
 public partial class ActionCardsLogicLib : MonoBehaviour
 {

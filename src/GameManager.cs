@@ -1587,6 +1587,7 @@ public class GameManager : MonoBehaviour
 
     public void automaticPassFunctionality()
     {
+        click_Pass();
     }
 
     public void pauseTimer()
@@ -2977,6 +2978,7 @@ public class GameManager : MonoBehaviour
     public void setGameId(string str)
     {
 
+        if (str.Trim().Length > 0) Globals.currentGameId = str;
     }
 
     public void showUserMoves(string str)

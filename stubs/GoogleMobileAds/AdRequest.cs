@@ -1,0 +1,16 @@
+// Stand-in for the Google Mobile Ads Unity SDK's AdRequest (an empty request built by AdRequest.Builder).
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest
+	{
+		AdRequest() { }
+
+		public class Builder
+		{
+			public AdRequest Build()
+			{
+				return new AdRequest();
+			}
+		}
+	}
+}

@@ -1,0 +1,103 @@
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>The Login and Signup screens against the backend stand-in.</summary>
+public class LoginTests
+{
+	const string Panel = "Canvas/LoginPanel";
+
+	static void LoggedInScreen(Player p) => p.WaitFor("guestLoginBtn [Button]");
+
+	[Fact]
+	public void GuestLoginSavesSessionAndNextStartGoesHome()
+	{
+		using var backend = new Backend();
+		string profile;
+		using (var p = new Player(backend))
+		{
+			profile = p.Profile;
+			LoggedInScreen(p);
+			p.Do("click " + Panel + "/guestLoginBtn");
+			p.WaitFor("scene:Home");
+		}
+		using (var again = new Player(backend, profile))
+			again.WaitFor("scene:Home");
+		Assert.Contains("guest", File.ReadAllText(Path.Combine(profile, "PlayerPrefs.json")));
+	}
+
+	[Fact]
+	public void FacebookLoginNeedsTheDialogsIdentity()
+	{
+		using var backend = new Backend();
+		using (var cancelled = new Player(backend))
+		{
+			LoggedInScreen(cancelled);
+			cancelled.Do("click " + Panel + "/fbLoginBtn");
+			cancelled.WaitFor("Some error occurred! Log in again.");
+			Assert.Equal("Login", cancelled.Scene());
+		}
+		using var p = new Player(backend, extra: "--facebook \"Alice Smith,alice@example.com\"");
+		LoggedInScreen(p);
+		p.Do("click " + Panel + "/fbLoginBtn");
+		p.WaitFor("scene:Home");
+		p.WaitFor("Alice Smith");
+	}
+
+	[Fact]
+	public void LoginOnAnotherDeviceSendsTheFirstBackToLogin()
+	{
+		using var backend = new Backend();
+		string fb = "--facebook \"Bob,bob@example.com\"";
+		using var first = new Player(backend, extra: fb);
+		LoggedInScreen(first);
+		first.Do("click " + Panel + "/fbLoginBtn");
+		first.WaitFor("scene:Home");
+		using (var second = new Player(backend, extra: fb))
+		{
+			LoggedInScreen(second);
+			second.Do("click " + Panel + "/fbLoginBtn");
+			second.WaitFor("scene:Home");
+		}
+		first.Do("call Home.press_setting");
+		first.WaitFor("scene:Settings");
+		first.Do("call Settings.press_back");
+		first.WaitFor("You have logged in with different device!");
+		Assert.Equal("Login", first.Scene());
+		first.Dispose();
+		using var restarted = new Player(backend, first.Profile);
+		restarted.Do("wait 2");
+		Assert.Equal("Login", restarted.Scene());
+	}
+
+	[Fact]
+	public void SignupCreatesTheAccountOnceAndChecksItsFields()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		LoggedInScreen(p);
+		p.Do("click " + Panel + "/signupBtn");
+		p.WaitFor("scene:Signup");
+		const string S = "Canvas/SignupPanel";
+		p.Do("click " + S + "/registerBtn");
+		Assert.Contains("Enter user name", p.Show());
+		p.Do("type " + S + "/userName Carol");
+		p.Do("type " + S + "/userEmailId carol@example.com");
+		p.Do("type " + S + "/password secret1");
+		p.Do("type " + S + "/Confirm password secret1");
+		p.Do("click " + S + "/registerBtn");
+		p.WaitFor("msgBox");
+		p.Do("click " + S + "/msgBox/okBtn");
+		p.WaitFor("scene:Login");
+
+		p.Do("click " + Panel + "/signupBtn");
+		p.WaitFor("scene:Signup");
+		p.Do("type " + S + "/userName Carol2");
+		p.Do("type " + S + "/userEmailId carol@example.com");
+		p.Do("type " + S + "/password secret2");
+		p.Do("type " + S + "/Confirm password secret2");
+		p.Do("click " + S + "/registerBtn");
+		p.WaitFor("already");
+		Assert.Equal("Signup", p.Scene());
+	}
+}
