@@ -67,6 +67,12 @@ namespace StandIn
 		/// <summary>Types into the InputField at PATH: its text (onValueChanged), then the end of the edit (onEndEdit), as a user leaving the field.</summary>
 		public static void Type(string path, string text)
 		{
+			Dropdown dropdown = Require(path).GetComponent<Dropdown>();
+			if (dropdown != null && int.TryParse(text, out int option))
+			{
+				RunMain(() => dropdown.value = option);
+				return;
+			}
 			InputField field = Require(path).GetComponent<InputField>() ?? throw new CommandException(path + " has no InputField");
 			if (!field.enabled || !field.interactable)
 				throw new CommandException(path + " is not interactable");

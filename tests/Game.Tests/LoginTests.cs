@@ -101,3 +101,61 @@ public class LoginTests
 		Assert.Equal("Signup", p.Scene());
 	}
 }
+
+/// <summary>Email sign-in through the Firebase stand-in.</summary>
+public class EmailLoginTests
+{
+	const string Panel = "Canvas/LoginPanel";
+	const string S = "Canvas/SignupPanel";
+
+	static void SignUp(Player p, string name, string email, string password)
+	{
+		p.WaitFor("guestLoginBtn [Button]");
+		p.Do("click " + Panel + "/signupBtn");
+		p.WaitFor("scene:Signup");
+		p.Do("type " + S + "/userName " + name);
+		p.Do("type " + S + "/userEmailId " + email);
+		p.Do("type " + S + "/password " + password);
+		p.Do("type " + S + "/Confirm password " + password);
+		p.Do("click " + S + "/registerBtn");
+		p.WaitFor("msgBox");
+		p.Do("click " + S + "/msgBox/okBtn");
+		p.WaitFor("scene:Login");
+		p.WaitFor("guestLoginBtn [Button]");
+	}
+
+	static string Login(Player p, string email, string password)
+	{
+		p.Do("type " + Panel + "/userText " + email);
+		p.Do("type " + Panel + "/pswdText " + password);
+		p.Do("click " + Panel + "/loginBtn");
+		p.Do("wait 1");
+		return p.Show();
+	}
+
+	[Fact]
+	public void SignedUpAccountLogsInWithItsPassword()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		SignUp(p, "Dana", "dana@example.com", "pw1234");
+		Login(p, "dana@example.com", "pw1234");
+		p.WaitFor("scene:Home");
+		p.WaitFor("Dana");
+		p.WaitFor("1000");
+		Assert.Contains("\"logInFrom\": \"email\"", File.ReadAllText(Path.Combine(p.Profile, "PlayerPrefs.json")));
+	}
+
+	[Fact]
+	public void BadCredentialsAreRefusedWithTheirMessage()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		SignUp(p, "Eli", "eli@example.com", "right1");
+		Assert.Contains("Login failed", Login(p, "eli@example.com", "wrong1"));
+		Assert.Contains("Enter email id", Login(p, "", "x"));
+		Assert.Contains("Enter valid email id", Login(p, "eli-at-example", "x"));
+		Assert.Contains("Enter password", Login(p, "eli@example.com", ""));
+		Assert.Equal("Login", p.Scene());
+	}
+}
