@@ -127,6 +127,7 @@ public class UIHandlerFirebase : MonoBehaviour
 		}
 
 		List<int> myHand = null;
+		bool valuesChanged = false;
 		for (int n = 1; n <= 5; n++)
 		{
 			Hashtable player = data["player" + n] as Hashtable;
@@ -141,8 +142,8 @@ public class UIHandlerFirebase : MonoBehaviour
 				continue;
 			}
 			copyList(hand, handCards(n));
-			copyList(readStrings(player["moneycards"]), moneyCards(n));
-			copyList(readStrings(player["propertycards"]), propertyCards(n));
+			valuesChanged |= copyList(readStrings(player["moneycards"]), moneyCards(n));
+			valuesChanged |= copyList(readStrings(player["propertycards"]), propertyCards(n));
 		}
 
 		if (myHand != null)
@@ -154,18 +155,23 @@ public class UIHandlerFirebase : MonoBehaviour
 				if (myHand.Count > 0)
 				{
 					copyList(myHand, handCards(me));
+					valuesChanged = true;
 					suffleEvtForFirstTime_count++;
 					gm.placedShuffleCards(myHand.ToArray());
 				}
 			}
-			else if (evt == "all" && !sameList(myHand, handCards(me)))
+			else if (evt == "all" && copyList(myHand, handCards(me)))
 			{
 				// Another seat rewrote my hand (CardThief, HandExchanger).
-				copyList(myHand, handCards(me));
 				ActionCardsLogicLib._instance.handCardRefreshed();
 			}
 		}
-		gm.updateTotalMoneyPropertyValues();
+		// It also closes the open card viewers, so only on the deal and when another seat's bank or
+		// properties changed.
+		if (valuesChanged)
+		{
+			gm.updateTotalMoneyPropertyValues();
+		}
 	}
 
 	void onDeck(Hashtable data)
@@ -328,28 +334,18 @@ public class UIHandlerFirebase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Copies in place: GameManager keeps references to these lists.
+	/// Copies in place (GameManager keeps references to these lists); true when the list changed.
 	/// </summary>
-	void copyList<T>(List<T> from, List<T> to)
+	bool copyList<T>(List<T> from, List<T> to)
 	{
+		bool changed = from.Count != to.Count;
+		for (int i = 0; !changed && i < from.Count; i++)
+		{
+			changed = !from[i].Equals(to[i]);
+		}
 		to.Clear();
 		to.AddRange(from);
-	}
-
-	bool sameList(List<int> a, List<int> b)
-	{
-		if (a.Count != b.Count)
-		{
-			return false;
-		}
-		for (int i = 0; i < a.Count; i++)
-		{
-			if (a[i] != b[i])
-			{
-				return false;
-			}
-		}
-		return true;
+		return changed;
 	}
 
 	List<int> handCards(int seat)

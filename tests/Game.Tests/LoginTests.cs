@@ -108,7 +108,7 @@ public class EmailLoginTests
 	const string Panel = "Canvas/LoginPanel";
 	const string S = "Canvas/SignupPanel";
 
-	static void SignUp(Player p, string name, string email, string password)
+	internal static void SignUp(Player p, string name, string email, string password)
 	{
 		p.WaitFor("guestLoginBtn [Button]");
 		p.Do("click " + Panel + "/signupBtn");
@@ -124,7 +124,7 @@ public class EmailLoginTests
 		p.WaitFor("guestLoginBtn [Button]");
 	}
 
-	static string Login(Player p, string email, string password)
+	internal static string Login(Player p, string email, string password)
 	{
 		p.Do("type " + Panel + "/userText " + email);
 		p.Do("type " + Panel + "/pswdText " + password);
