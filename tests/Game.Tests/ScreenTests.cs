@@ -109,4 +109,32 @@ public class ScreenTests
 		EmailLoginTests.Login(p, "fay@example.com", "new456");
 		p.WaitFor("scene:Home");
 	}
+
+	[Fact]
+	public void PictureFromThePhotoPickerIsStoredAndShownAgain()
+	{
+		using var backend = new Backend();
+		string photo = Path.Combine(Repo.TempDir(), "me.png");
+		File.WriteAllBytes(photo, Convert.FromBase64String(
+			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg=="));
+		string profile;
+		using (var p = GuestAtHome(backend, "--photo \"" + photo + "\""))
+		{
+			profile = p.Profile;
+			p.Do("call Home.press_profile");
+			p.WaitFor("scene:Profile");
+			p.Do("click Canvas/profImage");
+			p.WaitFor("uploadImagePanel");
+			p.Do("click Canvas/uploadImagePanel/chooseBtn");
+			p.Do("wait 2");
+			Assert.Contains("--- uploaded", File.ReadAllText(Path.Combine(profile, "player.log")));
+		}
+		File.Delete(Path.Combine(profile, "player.log"));
+		using var again = new Player(backend, profile);
+		again.WaitFor("scene:Home");
+		again.Do("wait 2");
+		string log = File.ReadAllText(Path.Combine(profile, "player.log"));
+		Assert.Contains("profilePics/", log);
+		Assert.Contains("--- laoding profile image", log);
+	}
 }
