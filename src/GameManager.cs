@@ -727,7 +727,7 @@ public class GameManager : MonoBehaviour
             // otherwise index 0.
             if (deckCards.Count > 0)
             {
-                if (PrefabRef._instance.totalPrefabCardArr[x] == "You pay not me English" && cnt != num_youpaynotme)
+                if (PrefabRef._instance.totalPrefabCardArr[deckCards[0]] == "You pay not me English" && cnt != num_youpaynotme)
                 {
                     deckCards.RemoveAt(1);
                 }

@@ -154,8 +154,12 @@ namespace StandIn
 				{
 					foreach (IBeginDragHandler h in Handlers<IBeginDragHandler>(g))
 						Guard(() => h.OnBeginDrag(data));
+					// ZONE may also name a point inside a collider (a child object of it): the nearest collider
+					// on it or its parents takes the contact, with the pointer at that point.
 					GameObject zoneObject = FindActive(zone);
-					Collider2D zoneCollider = zoneObject?.GetComponent<Collider2D>();
+					Collider2D zoneCollider = null;
+					for (Transform t = zoneObject?.transform; t != null && zoneCollider == null; t = t.parent)
+						zoneCollider = t.gameObject.GetComponent<Collider2D>();
 					if (zoneCollider == null)
 						error = zoneObject == null ? "no active object " + zone : zone + " has no Collider2D";
 					else
