@@ -7,6 +7,8 @@ public static partial class GameServer
 	const int StartCoins = 1000;
 	/// <summary>The free-coin interval (the client's Globals.totalPickupInterval, 3600 s), in ms.</summary>
 	const long PickupIntervalMs = 3600L * 1000;
+	/// <summary>The store's offer in percent ("--offer"; 0: none) and the gift each account gets once ("--gift"; 0: none).</summary>
+	public static int OfferPercent, GiftCoins;
 	/// <summary>XP to go from level n to n + 1 (the client's Globals.RequiredXpForLevelChange).</summary>
 	static readonly int[] LevelXp = { 0, 3, 4, 6, 8, 12, 16, 23, 32, 44, 62, 87, 121, 170, 238, 333, 467, 653, 915, 1281, 1793,
 		2510, 3514, 4920, 6888, 9643, 13500, 18899, 26459, 37043, 51860, 72604, 101646, 142304, 199226, 278917, 390483, 546677,
@@ -22,6 +24,7 @@ public static partial class GameServer
 		public int Xp;
 		/// <summary>Time of the last free-coin claim (ms since the epoch); -1: never, so the timer is full.</summary>
 		public long LastPickup = -1;
+		public bool GiftTaken;
 		/// <summary>catId → {played, won}.</summary>
 		public Dictionary<string, int[]> Stats = new Dictionary<string, int[]>();
 	}
@@ -148,10 +151,9 @@ public static partial class GameServer
 		{
 			["lvl"] = Str(a.Level), ["lvlXp"] = Str(a.Xp), ["percentCompleted"] = Str(needed > 0 ? a.Xp * 100 / needed : 0),
 		};
-		// No offers and no gift in this stand-in.
-		data["isOffer"] = "0";
-		data["offerVal"] = "0";
-		data["offerCoin"] = "0";
+		data["isOffer"] = OfferPercent > 0 ? "1" : "0";
+		data["offerVal"] = Str(OfferPercent);
+		data["offerCoin"] = Str(a.GiftTaken ? 0 : GiftCoins);
 		return Done(data);
 	}
 
@@ -205,6 +207,7 @@ public static partial class GameServer
 			return Refuse("Bad coin amount.");
 		a.Coins += coin;
 		a.LastPickup = NowMs();
+		a.GiftTaken = true;
 		SaveEmailRecord(a);
 		return Done(new JsonObject { ["coin"] = a.Coins });
 	}

@@ -15,6 +15,8 @@ foreach (string url in urls.Split(';', StringSplitOptions.RemoveEmptyEntries | S
 	}
 }
 
+GameServer.OfferPercent = builder.Configuration.GetValue("offer", 0);
+GameServer.GiftCoins = builder.Configuration.GetValue("gift", 0);
 WebApplication app = builder.Build();
 app.UseWebSockets();
 FirebaseStore.MapEndpoints(app);

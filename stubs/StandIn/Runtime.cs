@@ -333,9 +333,16 @@ namespace StandIn
 			return inactive;
 		}
 
+		/// <summary>A path part "name#n" names the n-th (from 1) of the siblings so named, as clones share a name.</summary>
+		static (string name, int nth) Part(string part)
+		{
+			int h = part.LastIndexOf('#');
+			return h > 0 && int.TryParse(part.Substring(h + 1), out int n) ? (part.Substring(0, h), n) : (part, 0);
+		}
+
 		static GameObject Follow(GameObject g, string[] parts, int i, ref GameObject inactive)
 		{
-			if (g.name != parts[i])
+			if (g.name != Part(parts[i]).name)
 				return null;
 			if (i == parts.Length - 1)
 			{
@@ -344,8 +351,12 @@ namespace StandIn
 				inactive ??= g;
 				return null;
 			}
+			var (name, nth) = Part(parts[i + 1]);
+			int seen = 0;
 			foreach (Transform child in g.transform.children)
 			{
+				if (nth > 0 && (child.name != name || ++seen != nth))
+					continue;
 				GameObject found = Follow(child.gameObject, parts, i + 1, ref inactive);
 				if (found != null)
 					return found;

@@ -48,14 +48,14 @@ sealed class Backend : IDisposable
 	public readonly string Url;
 	readonly Process process;
 
-	public Backend()
+	public Backend(string extra = "")
 	{
 		var l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
 		int port = ((IPEndPoint)l.LocalEndpoint).Port;
 		l.Stop();
 		Url = "http://127.0.0.1:" + port;
-		process = Repo.Start(Repo.Dll("stubs/Server", "Server"), "--urls " + Url);
+		process = Repo.Start(Repo.Dll("stubs/Server", "Server"), "--urls " + Url + " " + extra);
 		process.OutputDataReceived += (s, e) => { };
 		process.ErrorDataReceived += (s, e) => { };
 		process.BeginOutputReadLine();
