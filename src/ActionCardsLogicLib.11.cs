@@ -761,6 +761,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         if (!GameManager._instance.isRentFlag)
         {
+            // A counter card ended the charge: give back the lock invokeMyAutoDeductMoneyCard took.
+            LockPlayer_firebase._instance.setLockPlayerIdToFirebase(string.Empty);
             return;
         }
 

@@ -108,7 +108,14 @@ public class ActioncardData_firebase : MonoBehaviour
         DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).
             Child(Globals.myRoomId).Child("actioncard_data");
 
-        reference.RunTransaction(changeActionCardDataTransaction)
+        // Each call publishes its own card: a second call in the same frame (Rent, then
+        // DoubleTheRent) would otherwise set these fields again before the first transaction runs.
+        string cardIndex = param_cardIndex;
+        reference.RunTransaction(mutableData =>
+            {
+                param_cardIndex = cardIndex; param_requiredAmount = requiredAmount; param_sender = sender; param_receiverList = receiver; param_timeQuantity = timeQuantity;
+                return changeActionCardDataTransaction(mutableData);
+            })
             .ContinueWith(task => {
                 if (task.Exception != null)
                 {

@@ -14,11 +14,6 @@ public class LockPlayer_firebase : MonoBehaviour
 	public static string NODE_NAME = "lockplayer";
 	public static string FIELD_NAME = "lockplayerid";
 
-	/// <summary>
-	/// Carries the argument into the transaction callback, which can run more than once.
-	/// </summary>
-	string param_playerId = string.Empty;
-
 	void Awake()
 	{
 		_instance = this;
@@ -37,9 +32,9 @@ public class LockPlayer_firebase : MonoBehaviour
 	/// </summary>
 	public void setLockPlayerIdToFirebase(string playerId)
 	{
-		param_playerId = playerId;
 		DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child(NODE_NAME);
-		reference.RunTransaction(setLockPlayerTransaction)
+		// Each call writes its own holder, also when a take and a release come in the same frame.
+		reference.RunTransaction(mutableData => setLockPlayerTransaction(mutableData, playerId))
 			.ContinueWith(task =>
 			{
 				if (task.Exception != null)
@@ -53,7 +48,7 @@ public class LockPlayer_firebase : MonoBehaviour
 			});
 	}
 
-	TransactionResult setLockPlayerTransaction(MutableData mutableData)
+	TransactionResult setLockPlayerTransaction(MutableData mutableData, string playerId)
 	{
 		string data = mutableData.Value as string;
 		MiniJsonObject jsonData;
@@ -65,7 +60,7 @@ public class LockPlayer_firebase : MonoBehaviour
 		{
 			jsonData = new MiniJsonObject();
 		}
-		jsonData.AddField(FIELD_NAME, param_playerId);
+		jsonData.AddField(FIELD_NAME, playerId);
 		mutableData.Value = jsonData.ToString();
 		return TransactionResult.Success(mutableData);
 	}

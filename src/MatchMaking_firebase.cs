@@ -238,8 +238,16 @@ public class MatchMaking_firebase : MonoBehaviour {
         // failed sends.
         if (this.callingLoop)
         {
-            Invoke("StartLoopCall", 1f);
+            // On real time: gamePause nearly stops the scaled clock of Invoke, and a waiting player
+            // must not look offline to the others meanwhile.
+            StartCoroutine(StartLoopCallAfterSecond());
         }
+    }
+
+    IEnumerator StartLoopCallAfterSecond()
+    {
+        yield return new WaitForSecondsRealtime(1f);
+        StartLoopCall();
     }
 
     /// <summary>

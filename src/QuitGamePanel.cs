@@ -16,7 +16,9 @@ public class QuitGamePanel : MonoBehaviour
     /// </summary>
     public void press_yes()
     {
-        GameManager._instance.userTurnChange(true);
+        // Only my own turn ends with me; another player's turn goes on.
+        if (GameManager._instance.MyID == GameManager._instance.playerIdList[GameManager._instance.playerTurnCount - 1])
+            GameManager._instance.userTurnChange(true);
         EvPlayerLeave_firebase._instance.changePlayerLeaveDataToFirebase(new List<string>() { GameManager._instance.MyID });
 
         Home._instance.HomeScene.SetActive(true);

@@ -81,6 +81,8 @@ public class UIHandlerFirebase : MonoBehaviour
 		listen("evtusermovedetail", onUserMoveDetail);
 		listen("user_profile_link", onProfileLink);
 		listen(LockPlayer_firebase.NODE_NAME, onLockPlayer);
+		listenActionCards();
+		listenLeave();
 	}
 
 	/// <summary>
@@ -160,7 +162,7 @@ public class UIHandlerFirebase : MonoBehaviour
 					gm.placedShuffleCards(myHand.ToArray());
 				}
 			}
-			else if (evt == "all" && copyList(myHand, handCards(me)))
+			else if (evt == "all" && (copyList(myHand, handCards(me)) || !handShows(myHand)))
 			{
 				// Another seat rewrote my hand (CardThief, HandExchanger).
 				ActionCardsLogicLib._instance.handCardRefreshed();
@@ -274,17 +276,354 @@ public class UIHandlerFirebase : MonoBehaviour
 
 	#endregion
 
+	#region ACTION CARD RECEIVERS
+
+	void listenActionCards()
+	{
+		listen("actioncard_data", onActionCardData);
+		listen("actioncardsend_data", onActionCardSendData);
+		listen("money_card_update", onMoneyCardUpdate);
+		listen("ConfiscationPropertyCardDetailsEvent", onConfiscation);
+		listen("evforcedealcard", onForceDealCard);
+	}
+
 	/// <summary>
-	/// Watches who is online; its work belongs to the player-leave handling. Started by name at game
-	/// start so that setGameStatus can stop it.
+	/// A played action card: its response runs on every client, the sender's too; the empty template is skipped.
+	/// </summary>
+	void onActionCardData(Hashtable data)
+	{
+		string cardIndex = text(data["cardIndex"]);
+		if (cardIndex == string.Empty)
+		{
+			return;
+		}
+		string amount = text(data["requiredAmount"]);
+		ActionCardsLogicLib._instance.actioncardServerResponse(int.Parse(cardIndex), amount == string.Empty ? 0 : int.Parse(amount), text(data["sender"]), readStrings(data["receiver"]), text(data["timeQuantity"]));
+	}
+
+	/// <summary>
+	/// Property (or, against MonopolyDeal, land) cards paid to the rent taker; the receivers act only on the taker's client.
+	/// </summary>
+	void onActionCardSendData(Hashtable data)
+	{
+		string taker = text(data["renttaker"]);
+		if (taker == string.Empty)
+		{
+			return;
+		}
+		List<int> cards = readIds(data["rentpropertycards"]);
+		if (ActionCardsLogicLib._instance.prevActionCardCat_normal == "MonopolyDeal")
+		{
+			ActionCardsLogicLib._instance.placeLandCardAutometically(taker, cards);
+		}
+		else
+		{
+			ActionCardsLogicLib._instance.placePropertyCardAutometically(taker, cards, text(data["otherusername"]), null, text(data["whoPayPlayerId"]));
+		}
+	}
+
+	/// <summary>
+	/// Money paid to me: into my bank, marked with its payer, valued and published.
+	/// </summary>
+	void onMoneyCardUpdate(Hashtable data)
+	{
+		GameManager gm = GameManager._instance;
+		if (text(data["renttaker"]) != gm.MyID)
+		{
+			return;
+		}
+		string payer = text(data["rentpayer"]);
+		List<string> paid = readStrings(data["moneyCards"]);
+		moneyCards(seatOf(gm.MyID)).AddRange(paid);
+		foreach (string card in paid)
+		{
+			gm.moneyCardListForMarkerList.Add(int.Parse(gm.convertSplitStrToStr(card, 0)));
+			gm.moneyCardPayerIdListForMarker.Add(payer);
+		}
+		gm.moneyCardValuation();
+		PlayerData_firebase._instance.changePlayerDataToFirebase("moneycards");
+	}
+
+	/// <summary>
+	/// My property cards taken by another seat (or sent back to the deck).
+	/// </summary>
+	void onConfiscation(Hashtable data)
+	{
+		if (!isMySeat(data["playerId"] as string))
+		{
+			return;
+		}
+		List<string> mine = propertyCards(seatOf(GameManager._instance.MyID));
+		foreach (int id in readIds(data["cardIdList"]))
+		{
+			GameManager._instance.ConfiscateCard(id, mine);
+		}
+		PlayerData_firebase._instance.changePlayerDataToFirebase("propertycards");
+	}
+
+	/// <summary>
+	/// The card given to me in a forced deal.
+	/// </summary>
+	void onForceDealCard(Hashtable data)
+	{
+		if (isMySeat(data["playerId"] as string))
+		{
+			ActionCardsLogicLib._instance.addCardsToPropertyPile1(Convert.ToInt32(data["cardId"]), GameManager._instance.MyID);
+		}
+	}
+
+	/// <summary>
+	/// Seat ids come as "Pn" or "PlayerN"; both name my seat by their last character.
+	/// </summary>
+	bool isMySeat(string id)
+	{
+		return !string.IsNullOrEmpty(id) && seatOf(id) == seatOf(GameManager._instance.MyID);
+	}
+
+	int seatOf(string id)
+	{
+		return int.Parse(id.Substring(id.Length - 1));
+	}
+
+	string text(object value)
+	{
+		return value == null ? string.Empty : value.ToString();
+	}
+
+	/// <summary>
+	/// Whether my hand on the table shows these cards: a CardThief or HandExchanger sender changes its own
+	/// list before its "all" write, so only the shown cards tell that its hand must be redrawn.
+	/// </summary>
+	bool handShows(List<int> ids)
+	{
+		List<int> shown = new List<int>();
+		foreach (GameObject card in GameManager._instance.myHandsCards)
+		{
+			if (card != null)
+			{
+				shown.Add(card.GetComponent<Cards>().indexId);
+			}
+		}
+		List<int> wanted = new List<int>(ids);
+		shown.Sort();
+		wanted.Sort();
+		return !copyList(wanted, shown);
+	}
+
+	#endregion
+
+	#region LEAVE AND ONLINE
+
+	/// <summary>
+	/// A seat whose lastseen (ms since the epoch, stamped by the server on each ADDTS of its heartbeat, once a
+	/// second) is older than this is offline. The server and the clients read the same clock (UTC).
+	/// </summary>
+	public static int OFFLINE_AFTER_MS = 5000;
+
+	/// <summary>
+	/// Seats in the room's playerleave_data: gone for good.
+	/// </summary>
+	List<string> leftPlayers = new List<string>();
+	bool iAmOffline = false;
+
+	/// <summary>
+	/// At game start: the leave list, and my heartbeat (the room's users/&lt;uid&gt;/lastseen) that the others watch.
+	/// </summary>
+	void listenLeave()
+	{
+		listen("playerleave_data", onPlayerLeave);
+		MatchMaking_firebase._instance.CallServer();
+	}
+
+	/// <summary>
+	/// Per newly left seat: its pending action card is settled and its cards go back to the deck, its panel is
+	/// greyed and can no longer be picked, and the game stops waiting for it. My own seat in the list means the
+	/// others went on without me: only the way out (the maximum-waiting message) is left.
+	/// </summary>
+	void onPlayerLeave(Hashtable data)
+	{
+		GameManager gm = GameManager._instance;
+		foreach (string id in readStrings(data["leaveplayerlist"]))
+		{
+			if (leftPlayers.IndexOf(id) != -1)
+			{
+				continue;
+			}
+			leftPlayers.Add(id);
+			Debug.Log("UIHandlerFirebase player left >> " + id);
+			if (id == gm.MyID)
+			{
+				ActionCardsLogicLib._instance.cancelInvokeFortempLeaveUser();
+				gm.maximumWaitingTimeMsg.SetActive(true);
+				continue;
+			}
+			string panel = "Player" + id.Substring(id.Length - 1);
+			int deckCount = gm.deckCards.Count;
+			ActionCardsLogicLib._instance.autoMoveForLeaveUser(panel);
+			// autoMoveForLeaveUser gives the cards back only while an action card is pending.
+			if (gm.deckCards.Count == deckCount)
+			{
+				gm.leaveUserUpdate(id);
+			}
+			ActionCardsLogicLib._instance.cancelAllActionCardActivity();
+			for (int i = 0; i < gm.playerArr.Count; i++)
+			{
+				// As DemoGame.playerForcefullyLeave.
+				if (gm.playerArr[i].name == panel)
+				{
+					blockLeavePlayerRentSelectionPanel.Add(i);
+					gm.playerArr[i].GetComponent<PlayerPanel>().disableObj.SetActive(true);
+				}
+			}
+			if (currentOfflinePlayer.IndexOf(id) == -1)
+			{
+				currentOfflinePlayer.Add(id);
+			}
+			stopWaitingIfNoneOffline();
+		}
+	}
+
+	/// <summary>
+	/// Watches who is online: each second it reads the room's users and keeps currentOfflinePlayer (the seats
+	/// offline or gone). Started by name at game start so that setGameStatus can stop it.
 	/// </summary>
 	public IEnumerator StartOnlineCheckingLoop()
 	{
 		while (true)
 		{
 			yield return new WaitForSecondsRealtime(1f);
+			// Ages are taken at the time of asking: the answer may come after a pause of this app.
+			long asked = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+			System.Threading.Tasks.Task<DataSnapshot> task = FirebaseDatabase.DefaultInstance.GetReference(DATABASE_NAME).Child(listeningRoomId).Child("users").GetValueAsync();
+			while (!task.IsCompleted)
+			{
+				yield return null;
+			}
+			string users = task.IsFaulted || task.IsCanceled ? null : task.Result.GetRawJsonValue();
+			// Once I am out of the game nobody is waited for here.
+			if (users != null && leftPlayers.IndexOf(GameManager._instance.MyID) == -1)
+			{
+				checkOnline(MiniJSON.jsonDecode(users) as Hashtable, asked);
+			}
 		}
 	}
+
+	/// <summary>
+	/// Another seat going offline pauses the game (gamePause) and starts the wait after which the lowest online
+	/// seat passes the turn and publishes it as gone (InvokeForDemogame); its return ends the wait. My own seat
+	/// going offline starts the away check (InvokeFortempLeaveUser_Leave_popup) until it is back. A seat not
+	/// stamped yet is not judged.
+	/// </summary>
+	void checkOnline(Hashtable users, long now)
+	{
+		GameManager gm = GameManager._instance;
+		List<string> uids = MatchMaking_firebase._instance.playerUIds;
+		for (int i = 0; users != null && i < gm.playerIdList.Count && i < uids.Count; i++)
+		{
+			string id = gm.playerIdList[i];
+			Hashtable user = users[uids[i]] as Hashtable;
+			if (leftPlayers.IndexOf(id) != -1)
+			{
+				// EvPlayerLeave_firebase takes the ids it already holds out of the list it is given.
+				if (id != gm.MyID && currentOfflinePlayer.IndexOf(id) == -1)
+				{
+					currentOfflinePlayer.Add(id);
+				}
+				continue;
+			}
+			if (user == null || user["lastseen"] == null)
+			{
+				continue;
+			}
+			bool online = now - Convert.ToInt64(user["lastseen"]) <= OFFLINE_AFTER_MS;
+			if (id == gm.MyID)
+			{
+				mySeatOnline(online);
+			}
+			else if (!online && currentOfflinePlayer.IndexOf(id) == -1)
+			{
+				Debug.Log("UIHandlerFirebase offline >> " + id);
+				currentOfflinePlayer.Add(id);
+				ActionCardsLogicLib._instance.gamePause();
+				ActionCardsLogicLib._instance.InvokeForDemogame();
+			}
+			else if (online && currentOfflinePlayer.IndexOf(id) != -1)
+			{
+				Debug.Log("UIHandlerFirebase back online >> " + id);
+				currentOfflinePlayer.Remove(id);
+				stopWaitingIfNoneOffline();
+			}
+		}
+		passTurnOfLeftSeat();
+	}
+
+	/// <summary>
+	/// The away check hides the maximum-waiting message unless a pause is being measured, so it does not start
+	/// while that message shows.
+	/// </summary>
+	void mySeatOnline(bool online)
+	{
+		if (!online && !iAmOffline && !GameManager._instance.maximumWaitingTimeMsg.activeSelf)
+		{
+			Debug.Log("UIHandlerFirebase I am offline");
+			iAmOffline = true;
+			ActionCardsLogicLib._instance.InvokeFortempLeaveUser_Leave_popup();
+		}
+		else if (online && iAmOffline)
+		{
+			iAmOffline = false;
+			ActionCardsLogicLib._instance.cancelInvokeFortempLeaveUser();
+		}
+	}
+
+	/// <summary>
+	/// Once every seat waited for came back or left, the game goes on: its clock, its timers, no waiting message.
+	/// </summary>
+	void stopWaitingIfNoneOffline()
+	{
+		GameManager gm = GameManager._instance;
+		for (int i = 0; i < currentOfflinePlayer.Count; i++)
+		{
+			if (leftPlayers.IndexOf(currentOfflinePlayer[i]) == -1)
+			{
+				return;
+			}
+		}
+		if (gm.rejoinWaitingMsg != null)
+		{
+			ActionCardsLogicLib._instance.restartGame();
+			ActionCardsLogicLib._instance.cancelInvokeForDemogame();
+			Destroy(gm.rejoinWaitingMsg);
+		}
+	}
+
+	/// <summary>
+	/// A turn that falls to a seat that left is passed on by the lowest seat still playing, once the turn in the
+	/// room (lastTurn) is the one counted here (a pass counts the next turn before it writes it).
+	/// </summary>
+	void passTurnOfLeftSeat()
+	{
+		GameManager gm = GameManager._instance;
+		if (lastTurn < 1 || lastTurn != gm.playerTurnCount || lastTurn > gm.playerIdList.Count || leftPlayers.IndexOf(gm.playerIdList[lastTurn - 1]) == -1)
+		{
+			return;
+		}
+		for (int i = 0; i < gm.playerIdList.Count; i++)
+		{
+			string id = gm.playerIdList[i];
+			if (currentOfflinePlayer.IndexOf(id) == -1 && leftPlayers.IndexOf(id) == -1)
+			{
+				if (id == gm.MyID)
+				{
+					Debug.Log("UIHandlerFirebase passing the turn of " + gm.playerIdList[lastTurn - 1]);
+					gm.userTurnChange(true);
+				}
+				return;
+			}
+		}
+	}
+
+	#endregion
 
 	string moveText(string name, string type, string card)
 	{
