@@ -218,7 +218,13 @@ public class UIHandlerFirebase : MonoBehaviour
 		lastTurn = x;
 		Debug.Log("UIHandlerFirebase turnChange >> " + x);
 		gm.playerTurnCount = x;
-		if (gm.playerIdList[x - 1] == gm.MyID)
+		if (gm.playerIdList[x - 1] == gm.MyID && Globals.takeAnNapUserId == gm.MyID)
+		{
+			// Take a nap (responce_TakeANap): this turn is skipped, passed on without a draw.
+			Globals.takeAnNapUserId = string.Empty;
+			gm.userTurnChange(true);
+		}
+		else if (gm.playerIdList[x - 1] == gm.MyID)
 		{
 			gm.userGameTimerNew();
 		}
