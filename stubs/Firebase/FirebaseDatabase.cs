@@ -1,5 +1,6 @@
 // Stand-in for the Firebase Unity SDK: Firebase.Database (references, transactions, value listeners, snapshots), on the backend stand-in.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -18,8 +19,35 @@ namespace Firebase.Database
 
 	public class Query
 	{
-		sealed class Subscription { public string Path; public EventHandler<ValueChangedEventArgs> Handler; public long Id; public volatile bool Active = true; }
+		sealed class Subscription
+		{
+			public string Path; public EventHandler<ValueChangedEventArgs> Handler; public long Id; public volatile bool Active = true;
+			public Action<string, string> Deliver; public bool Held; public string HeldRaw;
+		}
 		static readonly List<Subscription> subscriptions = new List<Subscription>();
+		/// <summary>This client's unfinished transactions per path (guarded by subscriptions).</summary>
+		static readonly Dictionary<string, int> pending = new Dictionary<string, int>();
+
+		static bool Overlaps(string a, string b) { return a.Length == 0 || b.Length == 0 || a == b || a.StartsWith(b + "/") || b.StartsWith(a + "/"); }
+
+		/// <summary>
+		/// As the SDK shows its own writes before the server confirms them, a server value that reaches a listener
+		/// while this client still has a write under way on that path is held back, and the newest one is delivered
+		/// once the writes are done: an older echo never undoes a later local write.
+		/// </summary>
+		internal static void Pending(string path, int delta)
+		{
+			List<Subscription> release;
+			lock (subscriptions)
+			{
+				pending.TryGetValue(path, out int n);
+				n += delta;
+				if (n > 0) pending[path] = n; else pending.Remove(path);
+				release = subscriptions.FindAll(s => s.Held && !pending.Keys.Any(p => Overlaps(p, s.Path)));
+				foreach (Subscription s in release) s.Held = false;
+			}
+			foreach (Subscription s in release) s.Deliver(s.HeldRaw, null);
+		}
 
 		internal readonly string path;
 
@@ -34,14 +62,25 @@ namespace Firebase.Database
 				Subscription sub = new Subscription { Path = path, Handler = value };
 				Query sender = this;
 				string key = KeyOf(path);
-				sub.Id = FirebaseWire.Listen(path, (raw, error) => StandIn.Host.Post(() =>
+				sub.Deliver = (raw, error) => StandIn.Host.Post(() =>
 				{
 					if (!sub.Active) return;
 					value(sender, error == null
 						? new ValueChangedEventArgs(new DataSnapshot(key, raw), null)
 						: new ValueChangedEventArgs(null, new DatabaseError(error)));
-				}));
+				});
 				lock (subscriptions) subscriptions.Add(sub);
+				sub.Id = FirebaseWire.Listen(path, (raw, error) =>
+				{
+					lock (subscriptions)
+						if (error == null && pending.Keys.Any(p => Overlaps(p, sub.Path)))
+						{
+							sub.Held = true;
+							sub.HeldRaw = raw;
+							return;
+						}
+					sub.Deliver(raw, error);
+				});
 			}
 			remove
 			{
@@ -99,7 +138,9 @@ namespace Firebase.Database
 			lock (lastTransaction)
 			{
 				lastTransaction.TryGetValue(path, out Task<DataSnapshot> previous);
+				Pending(path, 1);
 				Task<DataSnapshot> task = Task.Run(() => Transact(previous, transaction));
+				task.ContinueWith(t => Pending(path, -1), TaskScheduler.Default);
 				lastTransaction[path] = task;
 				return task;
 			}
