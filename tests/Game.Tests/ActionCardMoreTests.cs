@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.ActionCardTests;
 
 namespace Game.Tests;
 
@@ -11,68 +12,6 @@ public class ActionCardMoreTests
 {
 	const string T = "Canvas/GameScene/";
 
-	/// <summary>The players seated at one table of the mode (0 = 1on1, 1 = 1on2), in seat order; P1's seed deals.</summary>
-	static Player[] Table(Backend backend, int mode, int seed, int seats)
-	{
-		Player[] p = new Player[seats];
-		for (int i = 0; i < seats; i++)
-			p[i] = ScreenTests.GuestAtHome(backend, "--seed " + (i == 0 ? seed : i + 1) + " --speed 2");
-		foreach (Player q in p)
-		{
-			q.Do("call Home.click_gameOpt " + mode);
-			q.Do("wait 0.3");
-			q.Do("click Canvas/HomeScene/SubGameOption/Tables/GameOptionButtons(Clone)");
-		}
-		p[0].WaitFor("PassButton [Button]", 60);
-		MyTurn(p[0], 7);
-		return p;
-	}
-
-	static string Card(Player p, string name)
-	{
-		for (int i = 0; i < 100; i++)
-		{
-			string slot = null;
-			foreach (string line in p.Show(T + "MyHand").Split('\n'))
-			{
-				Match m = Regex.Match(line, @"^  (Slot\d+)\s*$");
-				if (m.Success) slot = m.Groups[1].Value;
-				else if (slot != null && line.StartsWith("    " + name + "(Clone)")) return T + "MyHand/" + slot + "/" + name + "(Clone)";
-			}
-			p.Do("wait 0.2");
-		}
-		throw new Xunit.Sdk.XunitException(name + " never came into the hand:\n" + p.Show(T + "MyHand"));
-	}
-
-	/// <summary>Plays a card and lets its writes settle, as ActionCardTests does.</summary>
-	static void Play(Player p, string card, string zone)
-	{
-		p.Do("drag " + Card(p, card) + " " + zone);
-		p.Do("wait 1");
-	}
-
-	static void Click(Player p, string path)
-	{
-		p.Do("click " + T + path);
-		p.Do("wait 0.3");
-	}
-
-	static void Pass(Player p)
-	{
-		p.Do("click " + T + "PassButton");
-		p.Do("wait 1");
-	}
-
-	static int HandSize(Player p) => Regex.Matches(p.Show(T + "MyHand"), @"^    \S.*\(Clone\)", RegexOptions.Multiline).Count;
-
-	static void MyTurn(Player p, int cards)
-	{
-		p.WaitFor("PassButton [Button]", 60, T.TrimEnd('/'));
-		for (int i = 0; i < 100 && HandSize(p) != cards; i++) p.Do("wait 0.2");
-		Assert.Equal(cards, HandSize(p));
-		p.Do("wait 1");
-	}
-
 	static string Moves(string n) => "MoveCount [Text: \"" + n + "\"]";
 
 	/// <summary>Seed 211: P1 Powerful no, Green light, Dark green 4, Pass go, Church, Debt collector, Dark green 3; P2
@@ -82,10 +21,8 @@ public class ActionCardMoreTests
 	[Fact]
 	public void TurnEffectsChangeDrawsAndMovesAndRevealTheHand()
 	{
-		using var backend = new Backend();
-		Player[] p = Table(backend, 0, 211, 2);
-		Player a = p[0], b = p[1];
-		using (a) using (b)
+		using var table = new Table(0, 2, 211, 2);
+		Player a = table.P[0], b = table.P[1];
 		{
 			Play(a, "Pass go", "ActionCardArea");
 			Assert.Equal(8, HandSize(a));
@@ -118,17 +55,13 @@ public class ActionCardMoreTests
 		}
 	}
 
-	static string Money(string m) => "[Text: \"" + m + " M\"]";
-
 	/// <summary>Seed 449, three players: P1 banks Money 10, P2 Money 3; P3 lays Brown 1 and plays Rent brown light blue,
 	/// which charges both opponents the 1 M rent of the brown set. Both pay by hand, at the same time.</summary>
 	[Fact]
 	public void TwoColourRentChargesEveryOpponent()
 	{
-		using var backend = new Backend();
-		Player[] p = Table(backend, 1, 449, 3);
-		Player a = p[0], b = p[1], c = p[2];
-		using (a) using (b) using (c)
+		using var table = new Table(1, 2, 449, 3);
+		Player a = table.P[0], b = table.P[1], c = table.P[2];
 		{
 			Play(a, "Money 10", "M");
 			Pass(a);

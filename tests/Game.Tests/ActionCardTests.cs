@@ -12,7 +12,7 @@ public class ActionCardTests
 	const string T = "Canvas/GameScene/";
 
 	/// <summary>The backend and the players seated at one table of the mode (0 = 1on1, 1 = 1on2), in seat order.</summary>
-	sealed class Table : IDisposable
+	internal sealed class Table : IDisposable
 	{
 		public readonly Backend Backend = new Backend();
 		public readonly List<Player> P = new List<Player>();
@@ -40,7 +40,7 @@ public class ActionCardTests
 	}
 
 	/// <summary>The path of the card (prefab name) in the player's hand, once it is there.</summary>
-	static string Card(Player p, string name)
+	internal static string Card(Player p, string name)
 	{
 		for (int i = 0; i < 100; i++)
 		{
@@ -58,29 +58,29 @@ public class ActionCardTests
 
 	/// <summary>Plays a card from the hand, then lets its writes to the room settle, as a person's pace does (the
 	/// player_data writes of a move queue behind each other; the pass's own write carries the turn change).</summary>
-	static void Play(Player p, string card, string zone)
+	internal static void Play(Player p, string card, string zone)
 	{
 		p.Do("drag " + Card(p, card) + " " + zone);
 		p.Do("wait 1");
 	}
 
-	static void Pass(Player p)
+	internal static void Pass(Player p)
 	{
 		p.Do("click " + T + "PassButton");
 		p.Do("wait 1");
 	}
 
 	/// <summary>Presses a button of the table; what it opens gets its own buttons a frame later (Start).</summary>
-	static void Click(Player p, string path)
+	internal static void Click(Player p, string path)
 	{
 		p.Do("click " + T + path);
 		p.Do("wait 0.3");
 	}
 
-	static int HandSize(Player p) => Regex.Matches(p.Show(T + "MyHand"), @"^    \S.*\(Clone\)", RegexOptions.Multiline).Count;
+	internal static int HandSize(Player p) => Regex.Matches(p.Show(T + "MyHand"), @"^    \S.*\(Clone\)", RegexOptions.Multiline).Count;
 
 	/// <summary>Waits for the player's turn, once its draw has brought the hand to that many cards.</summary>
-	static void MyTurn(Player p, int cards)
+	internal static void MyTurn(Player p, int cards)
 	{
 		p.WaitFor("PassButton [Button]", 60, T.TrimEnd('/'));
 		for (int i = 0; i < 100 && HandSize(p) != cards; i++) p.Do("wait 0.2");
@@ -89,7 +89,7 @@ public class ActionCardTests
 		p.Do("wait 1");
 	}
 
-	static string Money(string m) => "[Text: \"" + m + " M\"]";
+	internal static string Money(string m) => "[Text: \"" + m + " M\"]";
 
 	/// <summary>Seed 660: P1 Money 3, Church, Pink 3, joker, Purple 3 (+ Money 4, Play again); P2 Yellow 2, Rent all
 	/// colours, Money 5, Monopoly deal, Double the rent. P2 charges the doubled rent of its yellow set, P1 pays it

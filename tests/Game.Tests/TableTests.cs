@@ -89,10 +89,12 @@ public class TableTests
 	internal static string Spot(int holder) => G + "/HitAreaP/Spot" + holder;
 
 	/// <summary>Drags that hand card onto ZONE, and lets the frame end (a card played from the hand is destroyed then).</summary>
+	/// <summary>Plays a card, then lets its writes to the room settle, as a person's pace does (the player_data
+	/// writes of a move queue behind each other).</summary>
 	internal static void Drag(Player p, string card, string zone)
 	{
 		p.Do("drag " + Card(p, card) + " " + zone);
-		p.Do("wait 0.1");
+		p.Do("wait 2");
 	}
 
 	static int Seconds(string topBar) =>
@@ -159,8 +161,10 @@ public class TableTests
 		using var ann = seats[0];
 		using var bob = seats[1];
 		MyTurn(ann);
+		// The deal and the draw settle (their writes, the deal's animation) before the player moves.
+		ann.Do("wait 1");
 		Drag(ann, "Money 10", "M");
-		Assert.Contains("MyTotalMoney [Text: \"10 M\"]", ann.Show(G));
+		ann.WaitFor("MyTotalMoney [Text: \"10 M\"]", 10, G);
 		Assert.Contains("MoveCount [Text: \"2\"]", ann.Show(Top));
 		Assert.DoesNotContain("Money 10", Cards(ann));
 		bob.WaitFor("TotalMoney [Text: \"10 M\"]", 10, "Canvas/OpponentPanels/Player1");
@@ -289,6 +293,7 @@ public class TableTests
 		using var ann = seats[0];
 		using var bob = seats[1];
 		MyTurn(ann);
+		ann.Do("wait 1");
 		Drag(ann, "Money 10", "M");
 		Drag(ann, "Money 1", "M");
 		Drag(ann, "Red 3", Spot(0));
