@@ -1012,6 +1012,13 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                     // The shortfall is the rent minus the full money total. Example: rent 8 with 5
                     // in money leaves 3 to be paid from property cards.
                     GiveRestOfTheRentFromPropertyCards(rentAmountWillPay - (totalMoneyValue));
+
+                    // Nothing to give makes no write whose completion would give the lock back.
+                    if (totalMoneyValue == 0 && rentAutoDeductPropertyCardList.Count == 0)
+                    {
+                        Globals.canResetLockPlayer = false;
+                        LockPlayer_firebase._instance.setLockPlayerIdToFirebase(string.Empty);
+                    }
                 }
                 else
                 {

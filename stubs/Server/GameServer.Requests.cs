@@ -14,10 +14,12 @@ public static partial class GameServer
 		2510, 3514, 4920, 6888, 9643, 13500, 18899, 26459, 37043, 51860, 72604, 101646, 142304, 199226, 278917, 390483, 546677,
 		765347, 1071486, 1500081, 2100113, 2940158, 4116222, 5762710, 8067794, 11294912, 15812877, 22138028, 30993239 };
 	const string RoomsRoot = "rooms1";
+	/// <summary>The tables of the client's own Assets/Resources/GameData.json: "catId/subCatId" → fee, reward, win XP, loss XP.</summary>
+	static readonly Dictionary<string, int[]> tables = LoadTables();
 
 	sealed class Account
 	{
-		public string Uid, Kind, Name, Token, FacebookId, Email, Password, ProfilePic = "";
+		public string Uid, Kind, Name, Token, FacebookId, Email, Password, ProfilePic = "", RoomId;
 		public int Coins = StartCoins;
 		public int Level = 1;
 		/// <summary>XP gained within the current level.</summary>
@@ -30,7 +32,8 @@ public static partial class GameServer
 	}
 
 	sealed class Room { public string Id, Key; public int Max; public List<string> Uids = new List<string>(); }
-	sealed class Game { public string Id, CatId, SubCatId, Winner; public List<string> Players; }
+	/// <summary>Players: the uids in seat order (P1 first). Table: the row of <see cref="tables"/>.</summary>
+	sealed class Game { public string Id, CatId, SubCatId, Winner, RoomId; public List<string> Players; public int[] Table; }
 
 	static readonly object gate = new object();
 	static readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
@@ -91,6 +94,18 @@ public static partial class GameServer
 		a.Xp += xp;
 		while (a.Level < LevelXp.Length && a.Xp >= LevelXp[a.Level])
 			a.Xp -= LevelXp[a.Level++];
+	}
+
+	/// <summary>Each mode is [catId, rows], each row [subCatId, fee, reward, sets, win XP, loss XP].</summary>
+	static Dictionary<string, int[]> LoadTables()
+	{
+		Dictionary<string, int[]> rows = new Dictionary<string, int[]>();
+		JsonObject modes = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameData.json"))).AsObject();
+		foreach (KeyValuePair<string, JsonNode> mode in modes)
+			foreach (JsonNode row in mode.Value[1].AsArray())
+				rows[mode.Value[0] + "/" + row[0]] = new[] { row[1], row[2], row[4], row[5] }
+					.Select(n => int.Parse(n.ToString(), CultureInfo.InvariantCulture)).ToArray();
+		return rows;
 	}
 
 	static string Str(int n)
@@ -235,7 +250,10 @@ public static partial class GameServer
 			waitingRooms.Remove(key);
 			Dictionary<string, object> users = new Dictionary<string, object>();
 			foreach (string uid in room.Uids)
+			{
 				users[uid] = new Dictionary<string, object> { ["name"] = accounts[uid].Name };
+				accounts[uid].RoomId = room.Id;
+			}
 			FirebaseStore.Update(RoomsRoot + "/" + room.Id, new Dictionary<string, object> { ["users"] = users, ["started"] = true });
 		}
 		return Done(new JsonObject { ["max"] = room.Max, ["roomId"] = room.Id });
@@ -279,13 +297,25 @@ public static partial class GameServer
 		List<string> players = Text(request, "PlayerID").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).ToList();
 		if (players.Count == 0)
 			players.Add(a.Uid);
-		Game game = new Game { Id = "game" + (++lastGame), CatId = Text(request, "catId"), SubCatId = Text(request, "subCatId"), Players = players };
+		if (!tables.TryGetValue(Text(request, "catId") + "/" + Text(request, "subCatId"), out int[] table))
+			return Refuse("Unknown table.");
+		Game game = new Game { Id = "game" + (++lastGame), CatId = Text(request, "catId"), SubCatId = Text(request, "subCatId"), Players = players,
+			Table = table, RoomId = a.RoomId };
 		games[game.Id] = game;
+		// Each player pays the table's fee as the game starts.
+		foreach (string uid in players)
+		{
+			if (!accounts.TryGetValue(uid, out Account player))
+				continue;
+			player.Coins -= table[0];
+			SaveEmailRecord(player);
+		}
 		return Done(new JsonObject { ["gameId"] = game.Id });
 	}
 
-	/// <summary>Records the winner: every player of the game has played one more game of its table and gains 1 XP, the
-	/// winner has won one more and gains 1 XP more. An empty or unknown gameId (a winner other than the seat that started
+	/// <summary>Records the winner: every player of the game has played one more game of its table; the winner has won
+	/// one more and gains the table's reward and win XP, and each other player who is not in the room's leaveplayerlist
+	/// (quit or dropped) its loss XP. An empty or unknown gameId (a winner other than the seat that started
 	/// the game may not know it) means the winner's latest unfinished game.</summary>
 	static JsonObject GameEnd(JsonObject request)
 	{
@@ -302,6 +332,7 @@ public static partial class GameServer
 		if (game.Winner != null)
 			return Refuse("This game has already ended.");
 		game.Winner = winner;
+		List<string> left = LeftPlayers(game);
 		foreach (string uid in game.Players)
 		{
 			if (!accounts.TryGetValue(uid, out Account player))
@@ -309,15 +340,30 @@ public static partial class GameServer
 			if (!player.Stats.TryGetValue(game.CatId, out int[] stat))
 				player.Stats[game.CatId] = stat = new int[2];
 			stat[0]++;
-			AddXp(player, 1);
 			if (uid == winner)
 			{
 				stat[1]++;
-				AddXp(player, 1);
+				player.Coins += game.Table[1];
+				AddXp(player, game.Table[2]);
 			}
+			else if (!left.Contains(uid))
+				AddXp(player, game.Table[3]);
 			SaveEmailRecord(player);
 		}
 		return Done(new JsonObject { ["gameId"] = game.Id });
+	}
+
+	/// <summary>The uids of the seats ("Pn": the n-th player) in the room's playerleave_data.leaveplayerlist.</summary>
+	static List<string> LeftPlayers(Game game)
+	{
+		List<string> left = new List<string>();
+		if (FirebaseStore.Get(RoomsRoot + "/" + game.RoomId + "/playerleave_data") is not string text)
+			return left;
+		foreach (JsonNode seat in JsonNode.Parse(text)?["leaveplayerlist"]?.AsArray() ?? new JsonArray())
+			if (int.TryParse(seat?["id"]?.ToString().TrimStart('P'), NumberStyles.None, CultureInfo.InvariantCulture, out int n)
+				&& n >= 1 && n <= game.Players.Count)
+				left.Add(game.Players[n - 1]);
+		return left;
 	}
 
 	static JsonObject GameAnalytics(JsonObject request)

@@ -55,6 +55,21 @@ public class ActionCardMoreTests
 		}
 	}
 
+	/// <summary>Seed 449, three players, from P1's pass: P2 banks Money 3, P3 lays Brown 1 and plays Rent brown light
+	/// blue, which charges both opponents the 1 M rent of the brown set.</summary>
+	static void BrownRent(Table table)
+	{
+		Player a = table.P[0], b = table.P[1], c = table.P[2];
+		Pass(a);
+		MyTurn(b, 7);
+		Play(b, "Money 3", "M");
+		Pass(b);
+		MyTurn(c, 7);
+		Play(c, "Brown 1", T + "HitAreaP/Spot0");
+		Play(c, "Rent brown light blue", "ActionCardArea");
+		Click(c, "SelectPropertyCardPanel/Set0");
+	}
+
 	/// <summary>Seed 449, three players: P1 banks Money 10, P2 Money 3; P3 lays Brown 1 and plays Rent brown light blue,
 	/// which charges both opponents the 1 M rent of the brown set. Both pay by hand, at the same time.</summary>
 	[Fact]
@@ -64,14 +79,7 @@ public class ActionCardMoreTests
 		Player a = table.P[0], b = table.P[1], c = table.P[2];
 		{
 			Play(a, "Money 10", "M");
-			Pass(a);
-			MyTurn(b, 7);
-			Play(b, "Money 3", "M");
-			Pass(b);
-			MyTurn(c, 7);
-			Play(c, "Brown 1", T + "HitAreaP/Spot0");
-			Play(c, "Rent brown light blue", "ActionCardArea");
-			Click(c, "SelectPropertyCardPanel/Set0");
+			BrownRent(table);
 
 			foreach (var (payer, money) in new[] { (a, "Money 10"), (b, "Money 3") })
 			{
@@ -91,5 +99,20 @@ public class ActionCardMoreTests
 			Assert.Contains(Money("0"), c.Show("Canvas/OpponentPanels/Player1/TotalMoney"));
 			Assert.Contains(Money("0"), c.Show("Canvas/OpponentPanels/Player2/TotalMoney"));
 		}
+	}
+
+	/// <summary>The brown rent with P1's cards kept in hand. Neither pays by hand: P1, first to pay, has nothing to give
+	/// and gives the lock back, and P2 pays next.</summary>
+	[Fact]
+	public void PayerWithNothingGivesTheLockToTheNext()
+	{
+		using var table = new Table(1, 2, 449, 3);
+		Player b = table.P[1], c = table.P[2];
+		BrownRent(table);
+		b.WaitFor("Please give rent 1 M", 20, T.TrimEnd('/'));
+
+		c.WaitFor(Money("3"), 30, T + "MyTotalMoney");
+		b.WaitFor(Money("0"), 20, T + "MyTotalMoney");
+		Assert.DoesNotContain("PayRentMoneyPanel", b.Show(T.TrimEnd('/')));
 	}
 }

@@ -178,12 +178,14 @@ public class LobbyTests
 					Assert.Contains("Name [Text: \"" + names[other] + "\"]", players[me].Show("Canvas/OpponentPanels/Player" + (other + 1)));
 			Assert.DoesNotContain("Player" + (me + 1), panels);
 		}
-		// The fee is taken on the client only: Lost shows 900 at once, then the server's 1000.
+		// The fee is taken on the client (Lost shows 900 at once) and on the server as the game starts (its 900 after).
 		cid.Do("click Canvas/GameScene/TopBar/Close");
 		cid.Do("click Canvas/QuitGamePanel(Clone)/Yes");
 		cid.WaitFor("scene:Lost");
 		Assert.Contains("TotalCoinsTxt [Text: \"900\"]", cid.Show("Canvas"));
-		cid.WaitFor("TotalCoinsTxt [Text: \"1000\"]", path: "Canvas");
+		for (int i = 0; i < 50 && Count(cid, "recieved  from win") == 0; i++) cid.Do("wait 0.2");
+		Assert.Contains("\"coin\":900", File.ReadAllText(Path.Combine(cid.Profile, "player.log")));
+		Assert.Contains("TotalCoinsTxt [Text: \"900\"]", cid.Show("Canvas"));
 		cid.Do("click Canvas/homeBtn");
 		cid.WaitFor("scene:Home");
 	}

@@ -414,8 +414,13 @@ public class TableTests
 		Assert.Contains("xpText [Text: \"2\"]", lost);
 		Assert.Contains("TotalCoinsTxt [Text: \"900\"]", lost);
 		Assert.Contains("TotalXpCountTxt [Text: \"0\"]", lost);
-		Assert.Contains("TotalXpCountTxt [Text: \"2\"]", ann.WaitFor("TotalCoinsTxt [Text: \"1000\"]", 10, "Canvas"));
-		Assert.Contains("TotalXpCountTxt [Text: \"1\"]", bob.WaitFor("TotalCoinsTxt [Text: \"1000\"]", 10, "Canvas"));
+		// The server took the fee at the start and paid the reward and the XP: 10 XP take Ann through levels 1 and 2.
+		string annTotals = ann.WaitFor("TotalCoinsTxt [Text: \"1080\"]", 10, "Canvas");
+		Assert.Contains("TotalXpCountTxt [Text: \"3\"]", annTotals);
+		Assert.Contains("TotalXpLevelTxt [Text: \"3\"]", annTotals);
+		string bobTotals = bob.WaitFor("TotalXpCountTxt [Text: \"2\"]", 10, "Canvas");
+		Assert.Contains("TotalCoinsTxt [Text: \"900\"]", bobTotals);
+		Assert.Contains("TotalXpLevelTxt [Text: \"1\"]", bobTotals);
 		ann.Do("click Canvas/homeBtn");
 		bob.Do("click Canvas/playAgainBtn");
 		foreach (var (p, wins) in new[] { (ann, "1/1"), (bob, "0/1") })
