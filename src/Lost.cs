@@ -24,7 +24,7 @@ public class Lost : MonoBehaviour {
     public GameObject starAnimPrefab, coinAnimPrefab, canvasLost;
 
     // Use this for initialization
-    void Start () {
+    protected virtual void Start () {
         LoadStarAnimation();
         StartCoroutine(startWinStarAnim());
 

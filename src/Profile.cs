@@ -153,6 +153,15 @@ public class Profile : MonoBehaviour
 
 	public void press_Logout()
 	{
+        ClearLogin();
+        SceneManager.LoadScene("Login");
+	}
+
+	/// <summary>
+	/// Forgets the saved login, so that Login does not find it; Settings logs out through it too.
+	/// </summary>
+	public static void ClearLogin()
+	{
        // Stored credentials are cleared only when all three keys exist; the Login scene loads
        // either way.
        if (PlayerPrefs.HasKey("accessToken") && PlayerPrefs.HasKey("uid") && PlayerPrefs.HasKey("logInFrom"))
@@ -168,9 +177,6 @@ public class Profile : MonoBehaviour
                 FBscripts._instance.FBlogout();
             } 
         }
-
-
-        SceneManager.LoadScene("Login");
 	}
 
 	void SetData()

@@ -43,17 +43,7 @@ public class Settings : MonoBehaviour
     }
     public void press_Logout()
     {
-        // Logs out as Profile.press_Logout does, so that Login does not find the saved session.
-        if (PlayerPrefs.HasKey("accessToken") && PlayerPrefs.HasKey("uid") && PlayerPrefs.HasKey("logInFrom"))
-        {
-            PlayerPrefs.DeleteKey("uid");
-            PlayerPrefs.DeleteKey("accessToken");
-            PlayerPrefs.DeleteKey("logInFrom");
-            Globals.userProfImgUrl = string.Empty;
-            Globals.userProfPic = null;
-            if (Globals.logInFrom == "fb")
-                FBscripts._instance.FBlogout();
-        }
+        Profile.ClearLogin();
         SceneManager.LoadScene("Login");
     }
     public void press_Instruction()
