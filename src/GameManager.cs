@@ -1991,8 +1991,7 @@ public class GameManager : MonoBehaviour
             }
 
             // If only jokers are left on the slot the card came from, that slot goes back to
-            // "all". The rewritten strings go into a local copy, so only the dictionary and card
-            // objects change.
+            // "all", in the dictionary, the card objects and the property list.
             if (spCard.GetComponent<Cards>().cardName != "joker")
             {
                 int jikaNotSameAgainPlzCounter = 0;
@@ -2011,7 +2010,7 @@ public class GameManager : MonoBehaviour
                 }
                 for (int i = 0; i < sameIdCardPropertyName.Count; i++)
                 {
-                    if (sameIdCardObjList[i].GetComponent<Cards>().name == "joker")
+                    if (sameIdCardObjList[i].GetComponent<Cards>().cardName == "joker")
                     {
                         jikaNotSameAgainPlzCounter++;
                     }
@@ -2022,7 +2021,7 @@ public class GameManager : MonoBehaviour
                     {
                         indexColorPropertyDictionary[changePlacingPositionId] = "all";
                         sameIdCardObjList[i].GetComponent<Cards>().colorId = "all";
-                        sameIdCardPropertyName[i] = convertSplitStrToStr(sameIdCardPropertyName[i], 0) + "_" + convertSplitStrToStr(sameIdCardPropertyName[i], 1) + "_all_" + convertSplitStrToStr(sameIdCardPropertyName[i], 3) + "_" + convertSplitStrToStr(sameIdCardPropertyName[i], 4);
+                        propertyList[propertyList.IndexOf(sameIdCardPropertyName[i])] = convertSplitStrToStr(sameIdCardPropertyName[i], 0) + "_" + convertSplitStrToStr(sameIdCardPropertyName[i], 1) + "_all_" + convertSplitStrToStr(sameIdCardPropertyName[i], 3) + "_" + convertSplitStrToStr(sameIdCardPropertyName[i], 4);
                     }
                 }
             }
@@ -2803,21 +2802,20 @@ public class GameManager : MonoBehaviour
         }
         for (int i = 0; i < jikaNamePlzCounter.Count; i++)
         {
-            // This compares the GameObject's name, not cardName.
-            if (jikaObjList[i].GetComponent<Cards>().name == "joker")
+            if (jikaObjList[i].GetComponent<Cards>().cardName == "joker")
             {
                 jikaCounter++;
             }
         }
-        // If every card on the holder is a joker, the holder becomes "all". Only the dictionary
-        // and the objects are changed, not propertyList.
+        // If every card on the holder is a joker, the holder becomes "all", in the dictionary, the
+        // objects and propertyList.
         if (jikaCounter == jikaNamePlzCounter.Count)
         {
             for (int i = 0; i < jikaNamePlzCounter.Count; i++)
             {
                 indexColorPropertyDictionary[posIndex] = "all";
                 jikaObjList[i].GetComponent<Cards>().colorId = "all";
-                jikaNamePlzCounter[i] = convertSplitStrToStr(jikaNamePlzCounter[i], 0) + "_" + convertSplitStrToStr(jikaNamePlzCounter[i], 1) + "_all_" + convertSplitStrToStr(jikaNamePlzCounter[i], 3) + "_" + convertSplitStrToStr(jikaNamePlzCounter[i], 4);
+                propertyList[propertyList.IndexOf(jikaNamePlzCounter[i])] = convertSplitStrToStr(jikaNamePlzCounter[i], 0) + "_" + convertSplitStrToStr(jikaNamePlzCounter[i], 1) + "_all_" + convertSplitStrToStr(jikaNamePlzCounter[i], 3) + "_" + convertSplitStrToStr(jikaNamePlzCounter[i], 4);
             }
         }
     }

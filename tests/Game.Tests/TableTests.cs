@@ -432,4 +432,32 @@ public class TableTests
 			Assert.Contains("wins [Text: \"" + wins + "\"]", p.WaitFor("/1\"", 10, "Canvas/stats/1on1"));
 		}
 	}
+
+	/// <summary>Seed 28137 (as above): the light blue holder keeps only the joker once the wild card moves off it, so it
+	/// takes any colour again, on every client.</summary>
+	[Fact]
+	public void JokerLeftAloneOnItsHolderTakesAnyColour()
+	{
+		using var backend = new Backend();
+		var seats = Seated(28137, "4", backend, "Ann", "Bob");
+		using var ann = seats[0];
+		using var bob = seats[1];
+		const string Area = G + "/PropertyArea/";
+		MyTurn(ann);
+		string wild = Card(ann, "Wild brown light blue");
+		ann.Do("click " + wild + "/dualCardRotateBtn");
+		Drag(ann, "Wild brown light blue", Spot(0));
+		Drag(ann, "joker", Spot(0));
+		ann.Do("click " + Area + "Holder0/Wild brown light blue(Clone)(Clone)/dualCardRotateBtn");
+		ann.Do("click " + G + "/SpecialCardPanel/Holder1");
+		ann.Do("wait 0.5");
+		Assert.Contains("Wild brown light blue(Clone)(Clone)", ann.Show(Area + "Holder1"));
+		MyTurn(bob);
+		Assert.Matches("32_0_all_property_0", File.ReadAllText(Path.Combine(bob.Profile, "player.log")));
+		PassTurn(bob);
+		MyTurn(ann);
+		Drag(ann, "Violet 1", Spot(0));
+		Assert.Contains("Violet 1(Clone)(Clone)", ann.Show(Area + "Holder0"));
+		Assert.Contains("MoveCount [Text: \"2\"]", ann.Show(Top));
+	}
 }
