@@ -613,15 +613,16 @@ public class GameManager : MonoBehaviour
         List<string> myList = new List<string>(idsInOrder.Split(','));
 
         PlayerPanel tempPerfab_playerPanel = null;
+        playerIds = string.Empty;
         for (int ite = 0; ite < playerNameList.Count; ite++)
         {
             if (ite == playerNameList.Count - 1)
             {
-                playerIds += playerNameList[0];
+                playerIds += playerNameList[ite];
             }
             else
             {
-                playerIds = playerIds + playerNameList[0] + ",";
+                playerIds = playerIds + playerNameList[ite] + ",";
             }
         }
 
@@ -653,8 +654,8 @@ public class GameManager : MonoBehaviour
         Debug.Log("cardTakeFromDeck  >>>  r >> " + r);
 
         // The draw normally takes the top card, deckCards[0]. When that card is "You pay not me
-        // English" and cnt is not 17, the second card is drawn and removed instead. That case
-        // needs at least two cards in the deck.
+        // English", cnt is not 17 and a second card is left, the second card is drawn and removed
+        // instead.
         int num_youpaynotme = 17;
         int position = r;
         int isCardExist = 0;
@@ -670,7 +671,7 @@ public class GameManager : MonoBehaviour
         }
         if (PrefabRef._instance.totalPrefabCardArr[x] == "You pay not me English")
         {
-            if (cnt != 17)
+            if (cnt != 17 && deckCards.Count > 1)
             {
                 x = deckCards[1];
             }
@@ -727,7 +728,7 @@ public class GameManager : MonoBehaviour
             // otherwise index 0.
             if (deckCards.Count > 0)
             {
-                if (PrefabRef._instance.totalPrefabCardArr[deckCards[0]] == "You pay not me English" && cnt != num_youpaynotme)
+                if (PrefabRef._instance.totalPrefabCardArr[deckCards[0]] == "You pay not me English" && cnt != num_youpaynotme && deckCards.Count > 1)
                 {
                     deckCards.RemoveAt(1);
                 }
@@ -1300,6 +1301,7 @@ public class GameManager : MonoBehaviour
                     propertyList.Add(cardObj.GetComponent<Cards>().indexId.ToString() + "_" + cardObj.GetComponent<Cards>().angle + "_" + "Bonus" + "_" + "action" + "_" + currPosId);
                 }
                 myPropertyCardObjList.Add(cardObjCopy);
+                cardAddedNow = true;
                 // The hand card is destroyed only after its copy has been placed. Because the
                 // object is removed from myHandsCards, refreshCardPosition closes the gap.
                 RemoveFromHandCard(cardArr, cardObj);
@@ -3020,7 +3022,7 @@ public class GameManager : MonoBehaviour
         string what = "This device ======MyID >>" + _instance.MyID + "\n";
 
         what += string.Format("[{0}] {1}\n",
-            DateTime.Now.ToString("YYYY-MM-DD hh:mm:ss"),
+            DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
             str);
         // Each move is appended to log.txt in persistentDataPath. The file grows for as long as
         // the app keeps running games.
@@ -3470,7 +3472,7 @@ public class GameManager : MonoBehaviour
         {
             opp_moneycard_panelArrow[i].SetActive(false);
         }
-        opp_propertycard_panelArrow[playerArr.IndexOf(PlayerObj)].SetActive(true);
+        opp_moneycard_panelArrow[playerArr.IndexOf(PlayerObj)].SetActive(true);
         pressBtnType = "Money";
 
         string playerId = PlayerObj.name;
@@ -4088,7 +4090,7 @@ public class GameManager : MonoBehaviour
         {
             if (_index == int.Parse(convertSplitStrToStr(propertyArr[i], 4)))
             {
-                if (convertSplitStrToStr(propertyArr[i], 2) != "Bonus" || convertSplitStrToStr(propertyArr[i], 2) != "all" || convertSplitStrToStr(propertyArr[i], 2) != string.Empty)
+                if (convertSplitStrToStr(propertyArr[i], 2) != "Bonus" && convertSplitStrToStr(propertyArr[i], 2) != "all" && convertSplitStrToStr(propertyArr[i], 2) != string.Empty)
                 {
                     colr = convertSplitStrToStr(propertyArr[i], 2);
                     break;
