@@ -271,9 +271,9 @@ public class Cards : MonoBehaviour {
 
         if(GameManager._instance.myHandsCards.Contains(me) || (GameManager._instance.isRotateWildCard(me)))
         {
-            // If no property card has a matching indexId, index stays 0 and the first property
-            // card is used, so the list must not be empty here.
-            int index = 0;
+            // The placed property card with this card's indexId is used; with none (a card still in
+            // the hand), this card itself.
+            int index = -1;
             for (int k = 0; k < GameManager._instance.myPropertyCardObjList.Count; k++)
             {
                 if (gameObject.GetComponent<Cards>().indexId == GameManager._instance.myPropertyCardObjList[k].GetComponent<Cards>().indexId)
@@ -283,7 +283,7 @@ public class Cards : MonoBehaviour {
                 }
             }
 
-            GameManager._instance.specialcardObj = GameManager._instance.myPropertyCardObjList[index];
+            GameManager._instance.specialcardObj = index < 0 ? gameObject : GameManager._instance.myPropertyCardObjList[index];
             GameManager._instance.specialCardChangingPanel.SetActive(true);
             GameManager._instance.specialCardChangingPanel.GetComponent<RentPanel>().setPostion();
             GameManager._instance.tempSubSetCardsPanel.SetActive(false);
