@@ -56,9 +56,7 @@ public class RentPanel : MonoBehaviour
 
         if (special_card_swap_container != null)
         {
-            // Local coordinates of the rent panel are applied here as a world position to the swap
-            // container.
-            special_card_swap_container.transform.position = pos;
+            special_card_swap_container.transform.position = GameManager._instance.rentPanel_conatiner.transform.position;
         }
     }
 
@@ -80,7 +78,7 @@ public class RentPanel : MonoBehaviour
 
         if (special_card_swap_container != null)
         {
-            special_card_swap_container.transform.position = pos;
+            special_card_swap_container.transform.position = GameManager._instance.rentPanel_conatiner.transform.position;
         }
     }
 

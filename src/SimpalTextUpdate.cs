@@ -22,7 +22,7 @@ public class SimpalTextUpdate : MonoBehaviour {
             {
                 ourText.GetComponent<Text>().alignment = TextAnchor.MiddleLeft;
             }
-            ourText.transform.SetParent(prefabParent);
+            ourText.transform.SetParent(prefabParent, false);
 
 
 
