@@ -8,8 +8,8 @@ public class Cloud : MonoBehaviour {
 	}
 
 	void Update () {
-		// The cloud moves left by one unit per frame, so its speed depends on the frame rate;
-		// slowRate and speed are not used.
-		this.gameObject.transform.position = new Vector3 (this.gameObject.transform.position.x - 1.0f, this.gameObject.transform.position.y,this.gameObject.transform.position.z);
+		// The cloud moves left by speed units a second, whatever the frame rate; slowRate is not
+		// used.
+		this.gameObject.transform.position = new Vector3 (this.gameObject.transform.position.x - speed * Time.deltaTime, this.gameObject.transform.position.y,this.gameObject.transform.position.z);
 	}
 }

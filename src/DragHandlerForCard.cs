@@ -96,7 +96,7 @@ public class DragHandlerForCard : MonoBehaviour, IBeginDragHandler, IDragHandler
             {
                 GameManager._instance.userComment.SetActive(true);
                 if (Globals.languageChoosen == "Arabic")
-                    GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("ليس لديك أموال لتستخدمها");
+                    GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("ليس لديك أرض لتستخدمها");
                 else
                     GameManager._instance.userCommentTxt.text = "You have no property card to play it.";
                 return;
