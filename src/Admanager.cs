@@ -29,7 +29,7 @@ public class Admanager : MonoBehaviour
 	public static Admanager _instance;
 	void Awake(){
 		DontDestroyOnLoad(transform.gameObject);
-		_instance = this;
+		if (_instance == null) _instance = this;
 	}
 
 	void Start () {
@@ -37,7 +37,7 @@ public class Admanager : MonoBehaviour
 		
 		DontDestroyOnLoad (transform.gameObject);
 
-		if (_instance == null) 
+		if (_instance == this) 
 		{
 			_instance = this;			
 		} 
@@ -189,6 +189,8 @@ public class Admanager : MonoBehaviour
 			ActionCardsLogicLib._instance.HideMaximumWaitingTimePopup();
 		}
 		_showingAds = false;
+		// The closed ad is released; ShowInterstitial buffers the next one.
+		((InterstitialAd)sender).Destroy();
 	}
 	
 	public  void HandleInterstitialLeftApplication (object sender, EventArgs args)

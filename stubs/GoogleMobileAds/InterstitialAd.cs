@@ -27,6 +27,11 @@ namespace GoogleMobileAds.Api
 				OnAdLoaded(this, EventArgs.Empty);
 		}
 
+		public void Destroy()
+		{
+			loaded = false;
+		}
+
 		public bool IsLoaded()
 		{
 			return loaded;

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests;
@@ -35,5 +36,22 @@ public class StartTests
 			"{\"accessToken\":\"t\",\"uid\":\"9\",\"logInFrom\":\"guest\",\"TutorialShown\":\"y\",\"SystemLanguage\":\"English\"}");
 		using var p = new Player(backend, profile);
 		p.WaitFor("scene:Home");
+	}
+
+	[Fact]
+	public void TheAdManagerStaysOnceAcrossScenes()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		p.WaitFor("guestLoginBtn [Button]");
+		Assert.Single(Regex.Matches(p.Show(), "^Admanager\r?$", RegexOptions.Multiline));
+		p.Do("click Canvas/LoginPanel/guestLoginBtn");
+		p.WaitFor("scene:Home");
+		p.Do("call Home.press_profile");
+		p.WaitFor("scene:Profile");
+		p.Do("click Canvas/logoutBtn");
+		p.WaitFor("scene:Login");
+		p.Do("wait 1");
+		Assert.Single(Regex.Matches(p.Show(), "^Admanager\r?$", RegexOptions.Multiline));
 	}
 }
