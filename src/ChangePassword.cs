@@ -59,11 +59,10 @@ public class ChangePassword : MonoBehaviour {
 	public void press_Update()
 	{
 		Debug.Log("press_Update");
-		// Cleared first so the check below only tests for empty fields; earlier length or mismatch
-		// messages do not block the send.
+		// Cleared first, so the length and match rules are checked again here before the send.
 		commentTxt.text=string.Empty;
 
-		if(password.text!=string.Empty && confPassword.text!=string.Empty && commentTxt.text==string.Empty)
+		if(password.text!=string.Empty && confPassword.text!=string.Empty && password.text.Length <13 && password.text.Length >5 && password.text==confPassword.text)
 		{
             MiniJsonObject jsonObject = new MiniJsonObject();
             jsonObject.AddField("type", "CHANGE_PASSWORD");
@@ -83,6 +82,16 @@ public class ChangePassword : MonoBehaviour {
 		else if(confPassword.text==string.Empty)
 		{
 			commentTxt.text="Confirm your password";
+			commentTxt.color=Color.red;
+		}
+		else if(password.text.Length >12 || password.text.Length <6)
+		{
+			commentTxt.text="Password length should be within 6 to 12";
+			commentTxt.color=Color.red;
+		}
+		else
+		{
+			commentTxt.text="Confirm password does not match";
 			commentTxt.color=Color.red;
 		}
 	}

@@ -28,10 +28,9 @@ public class Signup : MonoBehaviour
         
         bool isEmailValid = Globals.EmailIsValid(userEmailId.text);
         msgTxt.text = string.Empty;
-        // Fields are checked in order name, e-mail, e-mail format, password, confirm; only the
-        // first failure is shown. msgTxt was cleared just above, so that test always passes here,
-        // and length and match rules from focus-out are not re-checked.
-        if (username_actuall_text.text != string.Empty && userEmailId.text != string.Empty && password.text != string.Empty && confPassword.text != string.Empty && msgTxt.text==string.Empty && isEmailValid)
+        // Fields are checked in order name, e-mail, e-mail format, password, confirm, password
+        // length, match; only the first failure is shown.
+        if (username_actuall_text.text != string.Empty && userEmailId.text != string.Empty && password.text != string.Empty && confPassword.text != string.Empty && password.text.Length < 13 && password.text.Length > 5 && password.text == confPassword.text && isEmailValid)
         {
             msgTxt.text = string.Empty;
             RegisterTroughEmailIdPassword();
@@ -91,6 +90,28 @@ public class Signup : MonoBehaviour
             else
             {
                 msgTxt.text = "Confirm your password";
+            }
+        }
+        else if (password.text.Length > 12 || password.text.Length < 6)
+        {
+            if (Globals.languageChoosen == "Arabic")
+            {
+                msgTxt.text = MyArabicFixer.Fix("طول كلمة المرور يجب أن يتراوح ما بين 6 وحتى 12 خانة");
+            }
+            else
+            {
+                msgTxt.text = "Password length should be within 6 to 12";
+            }
+        }
+        else
+        {
+            if (Globals.languageChoosen == "Arabic")
+            {
+                msgTxt.text = MyArabicFixer.Fix("تأكيد كلمة المرور لا يتوافق مع كلمة المرور");
+            }
+            else
+            {
+                msgTxt.text = "Confirm password does not match";
             }
         }
     }

@@ -100,6 +100,31 @@ public class LoginTests
 		p.WaitFor("already");
 		Assert.Equal("Signup", p.Scene());
 	}
+
+	[Fact]
+	public void SignupRefusesAShortOrUnmatchedPassword()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		LoggedInScreen(p);
+		p.Do("click " + Panel + "/signupBtn");
+		p.WaitFor("scene:Signup");
+		const string S = "Canvas/SignupPanel";
+		p.Do("type " + S + "/userName Hal");
+		p.Do("type " + S + "/userEmailId hal@example.com");
+		p.Do("type " + S + "/password abc");
+		p.Do("type " + S + "/Confirm password abc");
+		p.Do("click " + S + "/registerBtn");
+		p.Do("wait 1");
+		Assert.Contains("Password length should be within 6 to 12", p.Show(S + "/msgTxt"));
+		p.Do("type " + S + "/password secret1");
+		p.Do("type " + S + "/Confirm password secret2");
+		p.Do("click " + S + "/registerBtn");
+		p.Do("wait 1");
+		Assert.Contains("Confirm password does not match", p.Show(S + "/msgTxt"));
+		Assert.DoesNotContain("msgBox", p.Show());
+		Assert.DoesNotContain("REGISTRATION_WITH_EP", File.ReadAllText(Path.Combine(p.Profile, "player.log")));
+	}
 }
 
 /// <summary>Email sign-in through the Firebase stand-in.</summary>

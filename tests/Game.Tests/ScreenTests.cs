@@ -137,4 +137,29 @@ public class ScreenTests
 		Assert.Contains("profilePics/", log);
 		Assert.Contains("--- laoding profile image", log);
 	}
+
+	[Fact]
+	public void ChangePasswordRefusesAShortOrUnmatchedPassword()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		EmailLoginTests.SignUp(p, "Gus", "gus@example.com", "old123");
+		EmailLoginTests.Login(p, "gus@example.com", "old123");
+		p.WaitFor("scene:Home");
+		p.Do("call Home.press_profile");
+		p.WaitFor("chngPswrdButton");
+		p.Do("click Canvas/chngPswrdButton");
+		p.WaitFor("scene:ChangePassword");
+		p.Do("type Canvas/password abc");
+		p.Do("type Canvas/Confirm password abc");
+		p.Do("click Canvas/updateBtn");
+		p.Do("wait 1");
+		Assert.Contains("Password length should be within 6 to 12", p.Show("Canvas/commentTxt"));
+		p.Do("type Canvas/password new456");
+		p.Do("type Canvas/Confirm password new789");
+		p.Do("click Canvas/updateBtn");
+		p.Do("wait 1");
+		Assert.Contains("Confirm password does not match", p.Show("Canvas/commentTxt"));
+		Assert.Equal(0, Count(p, "CHANGE_PASSWORD request"));
+	}
 }
