@@ -109,6 +109,8 @@ public class Home : MonoBehaviour
         }
 
         Globals.prev_page = "Home";
+        // Each search from this screen gets its retries afresh.
+        Globals.TryToConnectGame = 0;
         Globals.MyXpLevel();
         Globals.prevXpLevel = Globals.xpLevel;
         // Start builds the 1on1 option list here, and click_gameOpt(0) below clears and rebuilds
@@ -315,6 +317,11 @@ public class Home : MonoBehaviour
                 loadingAnimation.SetActive(false);
                 SceneManager.LoadScene("Login");
             }
+            else
+            {
+                loadingAnimation.SetActive(false);
+                networkIssueMsg.SetActive(true);
+            }
         }
     }
 
@@ -362,7 +369,7 @@ public class Home : MonoBehaviour
                 {
 
 
-                    float xpPercent = float.Parse(Globals.myCurrentXpPercent);
+                    float xpPercent = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
                     float amount = (float)xpPercent;
                     int roundedXpValue = Convert.ToInt32(Math.Round(amount));
 
@@ -429,7 +436,10 @@ public class Home : MonoBehaviour
         Debug.Log("--- laoding profile image");
         WWW imgLoader = new WWW(Globals.userProfImgUrl);
         yield return imgLoader;
+        // A failed download leaves the picture as it is.
+        if (!string.IsNullOrEmpty(imgLoader.error)) { imgLoader.Dispose(); yield break; }
         Texture2D profImg = imgLoader.texture;
+        imgLoader.Dispose();
 
         Globals.userProfPic = profImg;
         profImage.sprite = Sprite.Create(profImg, new Rect(0, 0, profImg.width, profImg.height), Vector2.zero);
@@ -591,7 +601,7 @@ public class Home : MonoBehaviour
     public void press_home()
     {
         Sounds._instance.buttonPressEffect();
-        SceneManager.LoadScene("Settings");
+        SceneManager.LoadScene("Home");
     }
 
     public void press_profile()
@@ -751,9 +761,10 @@ public class Home : MonoBehaviour
         {
             Globals.TryToConnectGame++;
             Debug.Log("CancelTheSearchAndReconnect 22  is " + Globals.TryToConnectGame);
-            // The pending hard-cancel timer is dropped on each retry so it cannot fire in the
-            // middle of a retry.
+            // The pending hard-cancel timer is started again on each retry, so that it fires only
+            // after the last retry has run out.
             _instance.CancelInvoke("CancelGame");
+            _instance.StartTimer();
             _instance.loaderScreen.SetActive(true);
             _instance.loaderAnimation.Play("play");
             _instance.Invoke("showBar", 1f);

@@ -220,7 +220,16 @@ public class LobbyTests
 		p.Do("wait 400");
 		Assert.Equal(5, Count(p, "EndOfLoaderBar EndOfLoaderBar"));
 		Assert.Equal(4, Count(p, "CancelTheSearchAndReconnect 22"));
-		Assert.Contains("LoaderScreen", p.Show(Lobby));
+		// After the last retry the hard cancel ends the search: through Login back to Home, the loader gone.
+		Assert.Equal(1, Count(p, "Timer end..."));
+		Assert.Equal("Home", p.Scene());
+		Assert.DoesNotContain("LoaderScreen", Ready(p).Show(Lobby));
+		// A second search gets its four retries again, and ends the same way.
+		p.Do("click " + Table(1));
+		p.Do("wait 400");
+		Assert.Equal(8, Count(p, "CancelTheSearchAndReconnect 22"));
+		Assert.Equal(2, Count(p, "Timer end..."));
+		Assert.DoesNotContain("LoaderScreen", Ready(p).Show(Lobby));
 	}
 
 	[Fact]
