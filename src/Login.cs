@@ -6,6 +6,7 @@ using System;
 using Firebase;
 using Firebase.Auth;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Unity.Editor;
 using LitJson;
 
@@ -300,9 +301,8 @@ public class Login : MonoBehaviour
 		// the first problem found in the order email, email format, password.
 		if (user_id_actual_text.text != string.Empty && pswdText.text != string.Empty && isValiDEmail) {
 			loadingAnimation.SetActive (true);
-			// The continuation may run off Unity's main thread, and so may the UI and scene calls
-			// inside it.
-			FirebaseAuth.DefaultInstance.SignInWithEmailAndPasswordAsync(user_id_actual_text.text, pswdText.text).ContinueWith(task => {
+			// The continuation runs on Unity's main thread, as the UI and scene calls inside it need.
+			FirebaseAuth.DefaultInstance.SignInWithEmailAndPasswordAsync(user_id_actual_text.text, pswdText.text).ContinueWithOnMainThread(task => {
 
 				if (task.IsCanceled) {
 					loadingAnimation.SetActive (false);
@@ -480,10 +480,13 @@ public class Login : MonoBehaviour
 	{
 		Debug.Log(string.Format("to the moon and back: {0}", uid));
 
-		Firebase.Database.FirebaseDatabase.DefaultInstance.GetReference("users").Child(uid).GetValueAsync().ContinueWith(
+		Firebase.Database.FirebaseDatabase.DefaultInstance.GetReference("users").Child(uid).GetValueAsync().ContinueWithOnMainThread(
 			task => {
-				if (task.IsFaulted || task.IsCanceled) {
+				// A failed read, or a user with no record under users, ends the login with its message.
+				if (task.IsFaulted || task.IsCanceled || !task.Result.Exists) {
 					Debug.Log("!!!!!!!!!!!!!!!!!!!!!!!!!!!!error");
+					loadingAnimation.SetActive (false);
+					msgText.text = "Login failed";
 				}
 				else if (task.IsCompleted) {
 

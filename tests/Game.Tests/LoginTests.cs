@@ -183,4 +183,26 @@ public class EmailLoginTests
 		Assert.Contains("Enter password", Login(p, "eli@example.com", ""));
 		Assert.Equal("Login", p.Scene());
 	}
+
+	[Fact]
+	public void AccountWithoutItsRecordIsRefusedWithTheMessage()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		SignUp(p, "Ivy", "ivy@example.com", "ivy123");
+		using var http = new System.Net.Http.HttpClient();
+		var signin = http.PostAsync(backend.Url + "/firebase/auth/signin", new System.Net.Http.StringContent(
+			"{\"email\":\"ivy@example.com\",\"password\":\"ivy123\"}")).Result.Content.ReadAsStringAsync().Result;
+		string uid = System.Text.Json.JsonDocument.Parse(signin).RootElement.GetProperty("uid").GetString();
+		// The account's record under users is removed, as a database client would.
+		using var db = new System.Net.WebSockets.ClientWebSocket();
+		db.ConnectAsync(new Uri(backend.Url.Replace("http:", "ws:") + "/firebase/db"), default).Wait();
+		db.SendAsync(System.Text.Encoding.UTF8.GetBytes("{\"id\":1,\"op\":\"set\",\"path\":\"users/" + uid + "\",\"value\":null}"),
+			System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
+		db.ReceiveAsync(new byte[1024], default).Wait();
+		Login(p, "ivy@example.com", "ivy123");
+		string screen = p.WaitFor("Login failed", path: Panel);
+		Assert.DoesNotContain("loadingAnimation", screen);
+		Assert.Equal("Login", p.Scene());
+	}
 }
