@@ -232,15 +232,16 @@ public class Globals : MonoBehaviour
             }
             else
             {
-                // This runs for every threshold already passed. Coins are added only while
-                // prevXpLevel differs from xpLevel, and neither value is updated inside this loop.
-                if (prevXpLevel == xpLevel)
+                // This runs for every threshold already passed; threshold i reaches level i + 1.
+                // Coins are added only while prevXpLevel differs from xpLevel, and only for the
+                // levels above prevXpLevel, each with its own level's bonus.
+                if (prevXpLevel == xpLevel || i < prevXpLevel)
                 {
 
                 }
                 else
                 {
-                    myCoins = myCoins + levelRiseCoinBonus[myXp - 1];
+                    myCoins = myCoins + levelRiseCoinBonus[i];
                 }
                 continue;
             }
