@@ -71,7 +71,10 @@ public class Lost : MonoBehaviour {
 	{
 		WWW imgLoader = new WWW (Globals.userProfImgUrl);
 		yield return imgLoader;
+		// A failed download leaves the picture as it is.
+		if (!string.IsNullOrEmpty (imgLoader.error)) { imgLoader.Dispose (); yield break; }
 		Texture2D profImg = imgLoader.texture;
+		imgLoader.Dispose ();
 		profImage.sprite = Sprite.Create (profImg, new Rect (0, 0, profImg.width, profImg.height), Vector2.zero);
 	}
 
@@ -139,7 +142,7 @@ public class Lost : MonoBehaviour {
 				}
 				else
 				{
-					float percentage = float.Parse(Globals.myCurrentXpPercent);
+					float percentage = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
 					print("Percentage value =  " + percentage);
 
 					float newVal = percentage;
@@ -156,6 +159,7 @@ public class Lost : MonoBehaviour {
 						int tempLev = int.Parse(Globals.myLevel);
 						tempLev = tempLev + 1;
 						Globals.myLevel = tempLev.ToString();
+						TotalXpLevelTxt.text=Globals.myLevel;
 						StartCoroutine(ResetProgressBar());
 					}
 					if (newValue <= 0)

@@ -63,8 +63,8 @@ public class Profile : MonoBehaviour
 
 		Debug.Log("Start ===== >>Globals.userProfPic ====>>" + Globals.userProfPic);
 
-		// The inner check repeats this one, so the download branch is never reached from here.
-		if(Globals.userProfPic != null)
+		// With a picture URL, the cached texture is used, else the picture is downloaded.
+		if(Globals.userProfImgUrl != string.Empty)
 		{
 			Debug.Log("Baaaaaaaalll"+ Globals.userProfPic);
 			if(Globals.userProfPic != null)
@@ -134,8 +134,11 @@ public class Profile : MonoBehaviour
 		Debug.Log("--- profile pic upload");
 		WWW imgLoader = new WWW(Globals.userProfImgUrl);
 		yield return imgLoader;
+		// A failed download leaves the picture as it is.
+		if (!string.IsNullOrEmpty(imgLoader.error)) { imgLoader.Dispose(); yield break; }
 
 		Texture2D profImg = imgLoader.texture;
+		imgLoader.Dispose();
 		texture = profImg;
 
 		// Cached globally so later profile screens reuse the texture instead of downloading again.
@@ -268,7 +271,7 @@ public class Profile : MonoBehaviour
                 }
                 else
                 {
-                    var myCurrentXpPercentVal = float.Parse(Globals.myCurrentXpPercent);
+                    var myCurrentXpPercentVal = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
 
                     print("Percentage value =  " + myCurrentXpPercentVal);
 
