@@ -375,12 +375,13 @@ public class Home : MonoBehaviour
 
                     // A percentage that rounds to 100 (99.5 or more) counts as a level-up. The
                     // level is raised locally, and ResetProgressBar empties the bar 3 s after it
-                    // is drawn full.
+                    // is drawn full. The percent is spent, so that no screen raises it again.
                     if (roundedXpValue == 100)
                     {
                         int tempLevel = int.Parse(Globals.myLevel);
                         tempLevel = tempLevel + 1;
                         Globals.myLevel = tempLevel.ToString();
+                        Globals.myCurrentXpPercent = "0";
                         xpLevelTxt.text = Globals.myLevel;
 
                         StartCoroutine(ResetProgressBar());

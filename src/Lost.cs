@@ -153,12 +153,13 @@ public class Lost : MonoBehaviour {
 					int newValue = Convert.ToInt32(Math.Round(newVal));
                     print("New value " + newValue);
 					// At 100 the level shown goes up by one and the bar drops to 0 after three
-					// seconds.
+					// seconds; the percent is spent, so that no screen raises it again.
 					if (newValue == 100)
 					{
 						int tempLev = int.Parse(Globals.myLevel);
 						tempLev = tempLev + 1;
 						Globals.myLevel = tempLev.ToString();
+						Globals.myCurrentXpPercent = "0";
 						TotalXpLevelTxt.text=Globals.myLevel;
 						StartCoroutine(ResetProgressBar());
 					}

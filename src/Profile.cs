@@ -284,12 +284,15 @@ public class Profile : MonoBehaviour
 
 
                     // At 100 the level is raised locally and the bar is reset to empty three
-                    // seconds later.
+                    // seconds later; the percent is spent, so that the next visit does not raise
+                    // it again (Home and Lost spend it too when they raise the level).
                     if(fitablevalue == 100)
 					{
 						int level = int.Parse(Globals.myLevel);
 						level += 1;
 						Globals.myLevel = level.ToString();
+						Globals.myCurrentXpPercent = "0";
+						levelTxt.text = Globals.myLevel;
 						StartCoroutine(ResetProgressBar());
 					}
 
