@@ -71,7 +71,10 @@ public class Lost : MonoBehaviour {
 	{
 		WWW imgLoader = new WWW (Globals.userProfImgUrl);
 		yield return imgLoader;
+		// A failed download leaves the picture as it is.
+		if (!string.IsNullOrEmpty (imgLoader.error)) { imgLoader.Dispose (); yield break; }
 		Texture2D profImg = imgLoader.texture;
+		imgLoader.Dispose ();
 		profImage.sprite = Sprite.Create (profImg, new Rect (0, 0, profImg.width, profImg.height), Vector2.zero);
 	}
 
@@ -139,7 +142,7 @@ public class Lost : MonoBehaviour {
 				}
 				else
 				{
-					float percentage = float.Parse(Globals.myCurrentXpPercent);
+					float percentage = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
 					print("Percentage value =  " + percentage);
 
 					float newVal = percentage;
@@ -150,12 +153,14 @@ public class Lost : MonoBehaviour {
 					int newValue = Convert.ToInt32(Math.Round(newVal));
                     print("New value " + newValue);
 					// At 100 the level shown goes up by one and the bar drops to 0 after three
-					// seconds.
+					// seconds; the percent is spent, so that no screen raises it again.
 					if (newValue == 100)
 					{
 						int tempLev = int.Parse(Globals.myLevel);
 						tempLev = tempLev + 1;
 						Globals.myLevel = tempLev.ToString();
+						Globals.myCurrentXpPercent = "0";
+						TotalXpLevelTxt.text=Globals.myLevel;
 						StartCoroutine(ResetProgressBar());
 					}
 					if (newValue <= 0)

@@ -100,6 +100,31 @@ public class LoginTests
 		p.WaitFor("already");
 		Assert.Equal("Signup", p.Scene());
 	}
+
+	[Fact]
+	public void SignupRefusesAShortOrUnmatchedPassword()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		LoggedInScreen(p);
+		p.Do("click " + Panel + "/signupBtn");
+		p.WaitFor("scene:Signup");
+		const string S = "Canvas/SignupPanel";
+		p.Do("type " + S + "/userName Hal");
+		p.Do("type " + S + "/userEmailId hal@example.com");
+		p.Do("type " + S + "/password abc");
+		p.Do("type " + S + "/Confirm password abc");
+		p.Do("click " + S + "/registerBtn");
+		p.Do("wait 1");
+		Assert.Contains("Password length should be within 6 to 12", p.Show(S + "/msgTxt"));
+		p.Do("type " + S + "/password secret1");
+		p.Do("type " + S + "/Confirm password secret2");
+		p.Do("click " + S + "/registerBtn");
+		p.Do("wait 1");
+		Assert.Contains("Confirm password does not match", p.Show(S + "/msgTxt"));
+		Assert.DoesNotContain("msgBox", p.Show());
+		Assert.DoesNotContain("REGISTRATION_WITH_EP", File.ReadAllText(Path.Combine(p.Profile, "player.log")));
+	}
 }
 
 /// <summary>Email sign-in through the Firebase stand-in.</summary>
@@ -156,6 +181,28 @@ public class EmailLoginTests
 		Assert.Contains("Enter email id", Login(p, "", "x"));
 		Assert.Contains("Enter valid email id", Login(p, "eli-at-example", "x"));
 		Assert.Contains("Enter password", Login(p, "eli@example.com", ""));
+		Assert.Equal("Login", p.Scene());
+	}
+
+	[Fact]
+	public void AccountWithoutItsRecordIsRefusedWithTheMessage()
+	{
+		using var backend = new Backend();
+		using var p = new Player(backend);
+		SignUp(p, "Ivy", "ivy@example.com", "ivy123");
+		using var http = new System.Net.Http.HttpClient();
+		var signin = http.PostAsync(backend.Url + "/firebase/auth/signin", new System.Net.Http.StringContent(
+			"{\"email\":\"ivy@example.com\",\"password\":\"ivy123\"}")).Result.Content.ReadAsStringAsync().Result;
+		string uid = System.Text.Json.JsonDocument.Parse(signin).RootElement.GetProperty("uid").GetString();
+		// The account's record under users is removed, as a database client would.
+		using var db = new System.Net.WebSockets.ClientWebSocket();
+		db.ConnectAsync(new Uri(backend.Url.Replace("http:", "ws:") + "/firebase/db"), default).Wait();
+		db.SendAsync(System.Text.Encoding.UTF8.GetBytes("{\"id\":1,\"op\":\"set\",\"path\":\"users/" + uid + "\",\"value\":null}"),
+			System.Net.WebSockets.WebSocketMessageType.Text, true, default).Wait();
+		db.ReceiveAsync(new byte[1024], default).Wait();
+		Login(p, "ivy@example.com", "ivy123");
+		string screen = p.WaitFor("Login failed", path: Panel);
+		Assert.DoesNotContain("loadingAnimation", screen);
 		Assert.Equal("Login", p.Scene());
 	}
 }
