@@ -124,6 +124,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 Globals.mytimestamp = 0;
 
                 GameManager._instance.maximumWaitingTimeMsg.SetActive(true);
+                // The repeating leave check stops here, so its next tick cannot hide the warning.
+                cancelInvokeFortempLeaveUser();
             }
             // Both fields are cleared whatever the gap, so a second resume cannot repeat the
             // check.

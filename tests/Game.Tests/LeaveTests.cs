@@ -215,4 +215,48 @@ public class LeaveTests
 		b.Do("resume");
 		b.WaitFor("You were away too long.", 10);
 	}
+
+	/// <summary>Away a short while, back, and away again past the limit before the away check that started on the
+	/// return has seen the seat back: on the next return the warning stays up (that check used to hide it a tick
+	/// later). P1 runs at half speed, so that it has not yet published P2 as gone when P2 returns.</summary>
+	[Fact]
+	public void AwayAgainPastTheLimitKeepsTheWarning()
+	{
+		using var backend = new Backend();
+		using Player a = ScreenTests.GuestAtHome(backend, "--seed 1 --speed 0.5");
+		using Player b = ScreenTests.GuestAtHome(backend, "--seed 2 " + Speed);
+		foreach (Player p in new[] { a, b })
+		{
+			p.WaitFor("GameOptionButtons(Clone)", 30, "Canvas/HomeScene/SubGameOption/Tables");
+			p.Do("click Canvas/HomeScene/SubGameOption/Tables/GameOptionButtons(Clone)#1");
+		}
+		a.WaitFor("PassButton [Button]", 60);
+		b.WaitFor("MyHand", 60);
+
+		string log = Path.Combine(b.Profile, "player.log");
+		int Offline() => File.ReadAllText(log).Split("UIHandlerFirebase I am offline").Length;
+		bool caught = false;
+		for (int i = 0; i < 10 && !caught; i++)
+		{
+			int seen = Offline();
+			b.Do("pause");
+			Thread.Sleep(6000);
+			b.Do("resume");
+			// Back, with the last stamp older than the offline limit: the away check starts until a new stamp is seen.
+			var until = DateTime.Now.AddSeconds(4);
+			while (!caught && DateTime.Now < until)
+			{
+				Thread.Sleep(20);
+				caught = Offline() > seen;
+			}
+			if (caught)
+				b.Do("pause");
+		}
+		Assert.True(caught, "the away check never started");
+		Thread.Sleep(61000);
+		b.Do("resume");
+		b.WaitFor("You were away too long.", 10);
+		b.Do("wait 3");
+		Assert.Contains("You were away too long.", b.Show());
+	}
 }
