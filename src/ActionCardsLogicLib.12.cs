@@ -26,9 +26,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
             c = cardValue - v;
 
-            if (c > 0)
+            if (c >= 0)
             {
-                if (c < d)
+                if (c <= System.Math.Abs(d))
                 {
                     d = c;
                 }
@@ -39,11 +39,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 // Both "0M" and "0 M" are checked because the label can be written either way.
                 if (GameManager._instance.myTotalMoneyTxt.text == "0M" || GameManager._instance.myTotalMoneyTxt.text == "0 M")
                 {
-                    if (-c < d)
+                    if (-c < System.Math.Abs(d))
                     {
                         // The stored gap stays negative, so d + v still returns that card's value.
-                        // From then on, any positive gap is larger than d, so once the player has
-                        // no money a lower value beats every higher one.
+                        // Gaps are compared by size, so the nearest value wins, a higher one on a tie.
                         d = c;
                     }
                 }
