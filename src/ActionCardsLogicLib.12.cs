@@ -1014,8 +1014,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 break;
             }
         }
-        // Remove(i) removes the value i, not the element at index i.
-        receiverHandCardsList.Remove(i);
+        if (i > -1)
+        {
+            receiverHandCardsList.RemoveAt(i);
+        }
         PlayerData_firebase._instance.changePlayerDataToFirebase("handcards");
         cardReturnToDeckAfterUserLeave(leaveUser);
     }
