@@ -1199,6 +1199,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         CancelInvoke("invokeMyAutoDeductMoneyCard");
         CancelInvoke("invokeMyAutoDeductLandCard");
         CancelInvoke("ConfiscationDeal");
+        CancelInvoke("MerchantDeal");
         CancelInvoke("handExchange_cardChanged");
         CancelInvoke("cardStollenReceiver");
     }
