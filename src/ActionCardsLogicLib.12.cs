@@ -913,11 +913,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
     void autoDeDucted(string leaveUser)
     {
-        // The check is on property cards, even though a money-card deduction is what gets
-        // triggered.
+        // The check is on money cards, the cards the deduction pays from.
         if (leaveUser == "Player1")
         {
-            if (GameManager._instance.user1_propertyCards.Count > 0)
+            if (GameManager._instance.user1_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P1");
             }
@@ -925,7 +924,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player2")
         {
-            if (GameManager._instance.user2_propertyCards.Count > 0)
+            if (GameManager._instance.user2_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P2");
             }
@@ -933,7 +932,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player3")
         {
-            if (GameManager._instance.user3_propertyCards.Count > 0)
+            if (GameManager._instance.user3_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P3");
             }
@@ -941,7 +940,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player4")
         {
-            if (GameManager._instance.user4_propertyCards.Count > 0)
+            if (GameManager._instance.user4_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P4");
             }
@@ -949,7 +948,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player5")
         {
-            if (GameManager._instance.user5_propertyCards.Count > 0)
+            if (GameManager._instance.user5_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P5");
             }
