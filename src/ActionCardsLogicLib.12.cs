@@ -26,9 +26,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
             c = cardValue - v;
 
-            if (c > 0)
+            if (c >= 0)
             {
-                if (c < d)
+                if (c <= System.Math.Abs(d))
                 {
                     d = c;
                 }
@@ -39,11 +39,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 // Both "0M" and "0 M" are checked because the label can be written either way.
                 if (GameManager._instance.myTotalMoneyTxt.text == "0M" || GameManager._instance.myTotalMoneyTxt.text == "0 M")
                 {
-                    if (-c < d)
+                    if (-c < System.Math.Abs(d))
                     {
                         // The stored gap stays negative, so d + v still returns that card's value.
-                        // From then on, any positive gap is larger than d, so once the player has
-                        // no money a lower value beats every higher one.
+                        // Gaps are compared by size, so the nearest value wins, a higher one on a tie.
                         d = c;
                     }
                 }
@@ -914,11 +913,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
     void autoDeDucted(string leaveUser)
     {
-        // The check is on property cards, even though a money-card deduction is what gets
-        // triggered.
+        // The check is on money cards, the cards the deduction pays from.
         if (leaveUser == "Player1")
         {
-            if (GameManager._instance.user1_propertyCards.Count > 0)
+            if (GameManager._instance.user1_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P1");
             }
@@ -926,7 +924,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player2")
         {
-            if (GameManager._instance.user2_propertyCards.Count > 0)
+            if (GameManager._instance.user2_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P2");
             }
@@ -934,7 +932,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player3")
         {
-            if (GameManager._instance.user3_propertyCards.Count > 0)
+            if (GameManager._instance.user3_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P3");
             }
@@ -942,7 +940,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player4")
         {
-            if (GameManager._instance.user4_propertyCards.Count > 0)
+            if (GameManager._instance.user4_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P4");
             }
@@ -950,7 +948,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         else if (leaveUser == "Player5")
         {
-            if (GameManager._instance.user5_propertyCards.Count > 0)
+            if (GameManager._instance.user5_moneyCards.Count > 0)
             {
                 AutoDeductMoneyCard("P5");
             }
@@ -1015,8 +1013,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 break;
             }
         }
-        // Remove(i) removes the value i, not the element at index i.
-        receiverHandCardsList.Remove(i);
+        if (i > -1)
+        {
+            receiverHandCardsList.RemoveAt(i);
+        }
         PlayerData_firebase._instance.changePlayerDataToFirebase("handcards");
         cardReturnToDeckAfterUserLeave(leaveUser);
     }
@@ -1198,6 +1198,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         CancelInvoke("invokeMyAutoDeductMoneyCard");
         CancelInvoke("invokeMyAutoDeductLandCard");
         CancelInvoke("ConfiscationDeal");
+        CancelInvoke("MerchantDeal");
         CancelInvoke("handExchange_cardChanged");
         CancelInvoke("cardStollenReceiver");
     }
