@@ -1116,8 +1116,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 // value is taken.
                 returnSelectedUsersCard(selectedOpponentList[0]);
                 oppLowestVal = GameManager._instance.checkForOpponentLowestCardValue(selectedOpponent_PropCard);
-                // A value of 100 means no usable property. In that case the panel closes and the
-                // card is not confirmed.
+                // A value of 100 means no usable property. In that case, or when the property costs
+                // more than the player's money, the panel closes and the card goes back to hand.
                 if (oppLowestVal == 100)
                 {
                     GameManager._instance.userComment.SetActive(true);
@@ -1131,6 +1131,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                     }
 
                     GameManager._instance.rentPanel.SetActive(false);
+                    revertTheActionCardToHand(cardObj);
+                    return;
                 } else if (oppLowestVal > int.Parse(myMoneyArr[0]))
                 {
                     GameManager._instance.userComment.SetActive(true);
@@ -1144,6 +1146,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                     }
 
                     GameManager._instance.rentPanel.SetActive(false);
+                    revertTheActionCardToHand(cardObj);
+                    return;
                 }
                 else
                 {

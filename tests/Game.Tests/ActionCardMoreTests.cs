@@ -115,4 +115,19 @@ public class ActionCardMoreTests
 		b.WaitFor(Money("0"), 20, T + "MyTotalMoney");
 		Assert.DoesNotContain("PayRentMoneyPanel", b.Show(T.TrimEnd('/')));
 	}
+
+	/// <summary>Seed 292: P1 Red 1, Money 1, Joker deal, Merchant deal, Light blue 1. P1 banks Money 1 and plays
+	/// Merchant deal on P2, who has no property: the card comes back to the hand and the move with it.</summary>
+	[Fact]
+	public void MerchantDealWithoutPropertyComesBack()
+	{
+		using var table = new Table(0, 2, 292, 2);
+		Player a = table.P[0];
+		Play(a, "Money 1", "M");
+		Play(a, "Merchant deal", "ActionCardArea");
+		a.WaitFor("Chosen opponent has no property cards to use your action.", 10, T.TrimEnd('/'));
+		Card(a, "Merchant deal");
+		Assert.Contains(Moves("2"), a.Show(T + "TopBar"));
+		Assert.DoesNotContain("Merchant deal", a.Show(T + "ActionCardAreaDummy"));
+	}
 }
