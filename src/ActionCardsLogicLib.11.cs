@@ -212,8 +212,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         }
 
 
-        // soloCardValue is gathered above but not part of this sum.
-        valueOfCards = churchCardValue + hotelCardValue + houseCardValue + cardValue;
+        valueOfCards = churchCardValue + hotelCardValue + houseCardValue + soloCardValue + cardValue;
 
 
         Debug.Log(cardValue + "XXXXXXXXXXXXXX  Total cards value >>" + valueOfCards);

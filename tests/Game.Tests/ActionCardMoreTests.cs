@@ -130,4 +130,23 @@ public class ActionCardMoreTests
 		Assert.Contains(Moves("2"), a.Show(T + "TopBar"));
 		Assert.DoesNotContain("Merchant deal", a.Show(T + "ActionCardAreaDummy"));
 	}
+
+	/// <summary>Seed 5168: P1 Rent all colours, Violet 2, Monopoly deal, Private area (+ Violet 1). P1 lays the violet
+	/// set with Private area on it, and on its next turn charges the rent: 2 M for the set and 2 M for Private area.</summary>
+	[Fact]
+	public void PrivateAreaAddsToTheRent()
+	{
+		using var table = new Table(0, 2, 5168, 2);
+		Player a = table.P[0], b = table.P[1];
+		Play(a, "Violet 2", T + "HitAreaP/Spot0");
+		Play(a, "Violet 1", T + "HitAreaP/Spot0");
+		Play(a, "Private area", T + "HitAreaP/Spot0");
+		Pass(a);
+		MyTurn(b, 7);
+		Pass(b);
+		MyTurn(a, 6);
+		Play(a, "Rent all colours", "ActionCardArea");
+		Click(a, "SelectPropertyCardPanel/Set0");
+		b.WaitFor("Please give rent 4 M", 20, T.TrimEnd('/'));
+	}
 }
