@@ -43,7 +43,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
     /// </summary>
     public void cardStollenSender()
     {
-        GameObject MyCard;
+        GameObject MyCard = null;
         List<int> tempList = new List<int>();
         // tempList starts as a new list, so an unmatched sender name adds the card to a throwaway
         // list and no shared hand gains it.
@@ -77,6 +77,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
+        // The thief's hand is redrawn from its hand list, so the copy made above is not kept.
+        Destroy(MyCard);
         // Adding before removing means a card whose id appears in both lists is still counted for
         // the thief after the removal.
         tempList.Add(cardId_cardThief);

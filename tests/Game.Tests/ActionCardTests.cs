@@ -269,6 +269,8 @@ public class ActionCardTests
 		for (int i = 0; i < 50 && b.Show(T + "MyHand").Contains("Dark green 1"); i++) b.Do("wait 0.2");
 		Assert.Equal(4, HandSize(b));
 		Assert.DoesNotContain("Dark green 1", b.Show(T + "MyHand"));
+		// The stolen card is in the thief's hand and nowhere else in its scene.
+		Assert.Single(Regex.Matches(a.Show(), @"^\s*Dark green 1\(Clone\)", RegexOptions.Multiline));
 		Pass(a);
 
 		MyTurn(b, 6);
