@@ -132,10 +132,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             newCardObj.GetComponent<Cards>().dualCardRotateBtn.SetActive(true);
         }
         GameManager._instance.myHandsCards.Add(newCardObj);
-        // count is taken after the Add, so with 3 cards already in hand the new card goes into
-        // holder 3+1=4 instead of the last used slot, and the holder array must hold at least one
-        // more slot than the hand size.
-        int count = GameManager._instance.myHandsCards.Count;
+        // count is taken after the Add, so the new card goes into the last used holder: with 3
+        // cards already in hand it goes into holder 3.
+        int count = GameManager._instance.myHandsCards.Count - 1;
         newCardObj.transform.position = new Vector3(GameManager._instance.myCardsPosHolder[count].transform.position.x, GameManager._instance.myCardsPosHolder[count].transform.position.y, GameManager._instance.myCardsPosHolder[count].transform.position.z);
         newCardObj.transform.SetParent(GameManager._instance.myCardsPosHolder[count].transform);
         newCardObj.transform.localScale = Vector3.one;
@@ -758,6 +757,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 }
             }
 
+            return;
         }
         else if (otherUserName.Trim().Length > 0)
         {
@@ -765,6 +765,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             {
                 propertyCardCallback(0);
             }
+            return;
         }
         // The last character of MyID is the player number, so renTaker can be written as "P3" or
         // "Player3"; this only works for numbers 1 to 9.
