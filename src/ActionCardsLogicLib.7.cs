@@ -320,8 +320,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 msgBox.GetComponent<Msgbox>().setDescriptionTxt(getPlayerName(sender) + " has placed Play Once card.");
             }
 
-            // playOnceUser is set only on targeted clients, so on others the check below depends
-            // on rentTaker alone and on any earlier value.
+            // playOnceUser is set only on targeted clients; it holds until that player's next turn.
             playOnceUser = "P" + receiver[0].Substring(receiver[0].Length - 1);
 
             bool foundRejector = isFoundAnyRejectorCard(new List<string>() { GameManager._instance.MyID });
@@ -331,7 +330,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             }
 
         }
-        if (rentTaker == GameManager._instance.MyID || playOnceUser == GameManager._instance.MyID)
+        if (rentTaker == GameManager._instance.MyID || receiver.IndexOf(currentPlayerId) > -1)
         {
             if (rentPayerList.IndexOf(receiver[0]) == -1)
             {
@@ -429,10 +428,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
     public void responce_NoProperties(int actionCardId, string sender, List<string> receiver)
     {
-        // The first comparison uses the "P" form of rentTaker's digit and the second the "Player"
-        // form; a sender can equal at most one of them, so this condition holds for every sender
-        // and each No Properties sender is recorded as a rejector once.
-        if (sender != "P" + rentTaker.Substring(rentTaker.Length - 1) || sender != "Player" + rentTaker.Substring(rentTaker.Length - 1))
+        // Any sender who is not the rent taker, in either name form, is recorded once as an
+        // opposing rejector.
+        if (sender != "P" + rentTaker.Substring(rentTaker.Length - 1) && sender != "Player" + rentTaker.Substring(rentTaker.Length - 1))
         {
             Debug.Log("PPPPPPPPPPPPPPPPPPPP>>" + sender);
             if (opponentRejectorUser.IndexOf(sender) == -1)

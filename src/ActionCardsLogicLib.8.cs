@@ -24,7 +24,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 		Debug.Log("888888888888888888>>" + prevActionCardCat_normal);
 		// Player ids are compared only by their last character, so "P3", "Player3" and any id
 		// ending in 3 match. rentTaker must be non-empty or Substring throws.
-		if ((sender != "P" + rentTaker.Substring(rentTaker.Length - 1)) || ( sender != "Player" + rentTaker.Substring(rentTaker.Length - 1))) {
+		if ((sender != "P" + rentTaker.Substring(rentTaker.Length - 1)) && ( sender != "Player" + rentTaker.Substring(rentTaker.Length - 1))) {
 
 			Debug.Log("PPPPPPPPPPPPPPPPPPPP>>" + sender);
 
