@@ -520,8 +520,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 
 
                 // The game timer is paused and restartTimer is rescheduled after the deduction
-                // start plus the event buffer. The earlier CancelInvoke stops a second restart
-                // from stacking.
+                // start plus the event buffer. Each CancelInvoke stops a second deduction or
+                // restart from stacking.
+                CancelInvoke("invokeMyAutoDeductMoneyCard");
                 InvokeRepeating("invokeMyAutoDeductMoneyCard", Globals.TotalAdditionalTime, 1.5f);
 
                 GameManager._instance.pauseTimer();
