@@ -43,7 +43,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
     /// </summary>
     public void cardStollenSender()
     {
-        GameObject MyCard;
+        GameObject MyCard = null;
         List<int> tempList = new List<int>();
         // tempList starts as a new list, so an unmatched sender name adds the card to a throwaway
         // list and no shared hand gains it.
@@ -77,6 +77,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
+        // The thief's hand is redrawn from its hand list, so the copy made above is not kept.
+        Destroy(MyCard);
         // Adding before removing means a card whose id appears in both lists is still counted for
         // the thief after the removal.
         tempList.Add(cardId_cardThief);
@@ -318,8 +320,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 msgBox.GetComponent<Msgbox>().setDescriptionTxt(getPlayerName(sender) + " has placed Play Once card.");
             }
 
-            // playOnceUser is set only on targeted clients, so on others the check below depends
-            // on rentTaker alone and on any earlier value.
+            // playOnceUser is set only on targeted clients; it holds until that player's next turn.
             playOnceUser = "P" + receiver[0].Substring(receiver[0].Length - 1);
 
             bool foundRejector = isFoundAnyRejectorCard(new List<string>() { GameManager._instance.MyID });
@@ -329,7 +330,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             }
 
         }
-        if (rentTaker == GameManager._instance.MyID || playOnceUser == GameManager._instance.MyID)
+        if (rentTaker == GameManager._instance.MyID || receiver.IndexOf(currentPlayerId) > -1)
         {
             if (rentPayerList.IndexOf(receiver[0]) == -1)
             {
@@ -427,10 +428,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
     public void responce_NoProperties(int actionCardId, string sender, List<string> receiver)
     {
-        // The first comparison uses the "P" form of rentTaker's digit and the second the "Player"
-        // form; a sender can equal at most one of them, so this condition holds for every sender
-        // and each No Properties sender is recorded as a rejector once.
-        if (sender != "P" + rentTaker.Substring(rentTaker.Length - 1) || sender != "Player" + rentTaker.Substring(rentTaker.Length - 1))
+        // Any sender who is not the rent taker, in either name form, is recorded once as an
+        // opposing rejector.
+        if (sender != "P" + rentTaker.Substring(rentTaker.Length - 1) && sender != "Player" + rentTaker.Substring(rentTaker.Length - 1))
         {
             Debug.Log("PPPPPPPPPPPPPPPPPPPP>>" + sender);
             if (opponentRejectorUser.IndexOf(sender) == -1)
