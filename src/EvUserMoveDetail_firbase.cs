@@ -67,7 +67,7 @@ public class EvUserMoveDetail_firbase : MonoBehaviour
 	}
 	/// <summary>
 	/// These fields carry the arguments into the transaction callback, which can run more than
-	/// once; a second call before the first commits replaces them.
+	/// once; each run sets them again from its own call's arguments.
 	/// </summary>
 	string param_name = string.Empty;
 	string param_user = string.Empty;
@@ -82,7 +82,11 @@ public class EvUserMoveDetail_firbase : MonoBehaviour
 
 		param_card = _card;
 		DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child("evtusermovedetail");
-		reference.RunTransaction(this.changeEvUserMoveDetailTransaction)
+		reference.RunTransaction(mutableData =>
+			{
+				param_name = _name; param_user = _user; param_type = _type; param_card = _card;
+				return changeEvUserMoveDetailTransaction(mutableData);
+			})
 	  .ContinueWith(task => {
 		  if (task.Exception != null)
 		  {
@@ -109,9 +113,7 @@ public class EvUserMoveDetail_firbase : MonoBehaviour
 		}
 		else
 		{
-			// An empty node gets the blank template, not the passed values, so the first change on
-			// a fresh room writes empty fields.
-			json = GetEvUserMoveDetailJson;
+			json = UpdateEvUserMoveDetail(GetEvUserMoveDetailJson);
 		}
 
 		mutableData.Value = (json.ToString());

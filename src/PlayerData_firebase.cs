@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Firebase.Database;
+using Firebase.Extensions;
 using UnityEngine;
 using LitJson;
 
@@ -126,11 +127,8 @@ public class PlayerData_firebase : MonoBehaviour
         DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child("player_data");
         if (value == "all")
         {
-            // The queue is cleared here, yet the completion below still removes index 0, which
-            // needs a command added in the meantime.
-            firebaseCommands.Clear();
             reference.RunTransaction(this.ChangePlayerAllCardDataTransaction)
-                  .ContinueWith(task =>
+                  .ContinueWithOnMainThread(task =>
                   {
                       if (task.Exception != null)
                       {
@@ -155,7 +153,7 @@ public class PlayerData_firebase : MonoBehaviour
         }
         else if (value == "handcards") {
             reference.RunTransaction(this.ChangePlayerHandCardDataTransaction)
-                  .ContinueWith(task =>
+                  .ContinueWithOnMainThread(task =>
                   {
                       if (task.Exception != null)
                       {
@@ -165,14 +163,15 @@ public class PlayerData_firebase : MonoBehaviour
                       {
                           Debug.Log("--- handcards complete");
                       }
-                      // Once a callback is waiting it runs and the rest of the queue is dropped
-                      // instead of being processed.
                       firebaseCommands.RemoveAt(0);
                       if (handCardCallback != null)
                       {
                           Debug.Log("--- handCardCallback calling after handcard");
                           handCardCallback();
-                          firebaseCommands.Clear();
+                          if (firebaseCommands.Count > 0)
+                          {
+                              changePlayerDataToFirebase2(firebaseCommands[0]);
+                          }
                           handCardCallback = null;
                       }
                       else if (firebaseCommands.Count > 0)
@@ -180,15 +179,14 @@ public class PlayerData_firebase : MonoBehaviour
 
                           changePlayerDataToFirebase2(firebaseCommands[0]);
                       }else{
-                          // With an empty queue nothing is at the head, yet all_handcards removes
-                          // index 0 when it finishes.
-                          changePlayerDataToFirebase2("all_handcards");
+                          firebaseCommands.Add("all_handcards");
+                          changePlayerDataToFirebase2(firebaseCommands[0]);
                       }
                   });
         }
         else if (value == "moneycards") {
             reference.RunTransaction(this.ChangePlayerMoneyCardDataTransaction)
-                  .ContinueWith(task =>
+                  .ContinueWithOnMainThread(task =>
                   {
                       if (task.Exception != null)
                       {
@@ -206,15 +204,18 @@ public class PlayerData_firebase : MonoBehaviour
                           Globals.canResetLockPlayer = false;
                           LockPlayer_firebase._instance.setLockPlayerIdToFirebase("");
                       }
-                      // Runs after every moneycards completion, even when the line above already
-                      // started the next queued command.
-                      changePlayerDataToFirebase2("all_handcards");
+                      // Queued after every moneycards completion, behind any command already waiting.
+                      firebaseCommands.Add("all_handcards");
+                      if (firebaseCommands.Count == 1)
+                      {
+                          changePlayerDataToFirebase2(firebaseCommands[0]);
+                      }
                   });
         }
         else if (value == "propertycards")
         {
             reference.RunTransaction(this.ChangePlayerPropertyCardDataTransaction)
-                  .ContinueWith(task =>
+                  .ContinueWithOnMainThread(task =>
                   {
                       if (task.Exception != null)
                       {
@@ -229,7 +230,10 @@ public class PlayerData_firebase : MonoBehaviour
                       {
                           Debug.Log("--- propertyCardCallback calling after property");
                           propertyCardCallback(1);
-                          firebaseCommands.Clear();
+                          if (firebaseCommands.Count > 0)
+                          {
+                              changePlayerDataToFirebase2(firebaseCommands[0]);
+                          }
                           propertyCardCallback = null;
                       }
                       else if (firebaseCommands.Count > 0)
@@ -242,7 +246,8 @@ public class PlayerData_firebase : MonoBehaviour
                               Globals.canResetLockPlayer = false;
                               LockPlayer_firebase._instance.setLockPlayerIdToFirebase("");
                           }
-                          changePlayerDataToFirebase2("all_handcards");
+                          firebaseCommands.Add("all_handcards");
+                          changePlayerDataToFirebase2(firebaseCommands[0]);
                       }
                   });
         }
@@ -250,7 +255,7 @@ public class PlayerData_firebase : MonoBehaviour
             // Rewrites only this player's hand cards and tags the event all_handcards; the
             // transaction aborts if player_data does not exist yet.
             reference.RunTransaction(this.ChangeAllButOnlyHandCardDataTransaction)
-                      .ContinueWith(task =>
+                      .ContinueWithOnMainThread(task =>
                       {
                           if (task.Exception != null)
                           {
