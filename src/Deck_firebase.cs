@@ -11,7 +11,7 @@ public class Deck_firebase : MonoBehaviour
 {
     public static Deck_firebase _instance;
     /// <summary>
-    /// -1 rebuilds the deck with names, above 0 rewrites ids only, and 0 leaves jsonData unset.
+    /// -1 rebuilds the deck with names, above 0 rewrites ids only, and 0 writes the stored deck back unchanged.
     /// </summary>
     int deckParamLimit = -1;
     int cardId = 0;
@@ -47,13 +47,12 @@ public class Deck_firebase : MonoBehaviour
     }
 
     /// <summary>
-    /// When no branch assigns jsonData, for example 0 or an empty node with a positive value,
-    /// jsonData.ToString() throws.
+    /// An empty node gets the local deck as -1 or a positive value asks, and with 0 an empty object.
     /// </summary>
     TransactionResult changeDeckTransaction(MutableData mutableData)
     {
         string data = mutableData.Value as string;
-        MiniJsonObject jsonData = null;
+        MiniJsonObject jsonData = new MiniJsonObject();
         if (data != null)
         {
 
@@ -73,6 +72,10 @@ public class Deck_firebase : MonoBehaviour
         else if (deckParamLimit == -1)
         {
             jsonData = UpdateDeckCards(null);
+        }
+        else if (deckParamLimit > 0)
+        {
+            jsonData = RemoveCardsFromCurrentDeckCards(jsonData);
         }
 
         mutableData.Value = jsonData.ToString();
@@ -139,7 +142,11 @@ public class Deck_firebase : MonoBehaviour
         DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).
             Child(Globals.myRoomId).Child("deck");
 
-        reference.RunTransaction(addCardToDeckTransaction)
+        reference.RunTransaction(mutableData =>
+            {
+                cardId = value;
+                return addCardToDeckTransaction(mutableData);
+            })
             .ContinueWith(task =>
             {
                 if (task.Exception != null)
@@ -155,7 +162,7 @@ public class Deck_firebase : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty node leaves jsonData null, so the ToString call throws.
+    /// An empty node gets a new deck holding only this card.
     /// </summary>
     TransactionResult addCardToDeckTransaction(MutableData mutableData)
     {
@@ -165,8 +172,8 @@ public class Deck_firebase : MonoBehaviour
         {
 
             jsonData = new MiniJsonObject(MiniJSON.jsonDecode(data) as Hashtable);
-            jsonData = addCardsToDeckCards(jsonData);
         }
+        jsonData = addCardsToDeckCards(jsonData);
 
         mutableData.Value = jsonData.ToString();
 

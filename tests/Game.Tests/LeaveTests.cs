@@ -51,7 +51,7 @@ public class LeaveTests
 	}
 
 	/// <summary>What the backend's database holds at a path under the game's room (game nodes are JSON text, parsed here).</summary>
-	static JsonElement Room(Backend backend, string path)
+	internal static JsonElement Room(Backend backend, string path)
 	{
 		JsonElement rooms = Db(backend, "rooms1");
 		string room = rooms.EnumerateObject().Single().Name;

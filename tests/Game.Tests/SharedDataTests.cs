@@ -31,4 +31,23 @@ public class SharedDataTests
 		MyTurn(b, 7);
 		Assert.DoesNotContain("at PlayerData_firebase", File.ReadAllText(Path.Combine(a.Profile, "player.log")));
 	}
+
+	/// <summary>Seed 211: P1 plays Pass go (id 44), which draws Play once (60), then Green light (54) and Play once one
+	/// right after the other: each played card goes once under the deck on the server.</summary>
+	[Fact]
+	public void TwoActionCardsPlayedAtOnceBothGoUnderTheDeck()
+	{
+		using var table = new Table(0, 2, 211, 2);
+		Player a = table.P[0];
+		Play(a, "Pass go", "ActionCardArea");
+		a.Do("drag " + Card(a, "Green light") + " ActionCardArea");
+		a.Do("drag " + Card(a, "Play once") + " ActionCardArea");
+		int[] deck = null;
+		for (int i = 0; i < 50 && (deck == null || deck[^1] != 60); i++)
+		{
+			a.Do("wait 0.2");
+			deck = LeaveTests.Room(table.Backend, "deck").GetProperty("deck").EnumerateArray().Select(c => c.GetProperty("id").GetInt32()).ToArray();
+		}
+		Assert.Equal(new[] { 44, 54, 60 }, deck.TakeLast(3));
+	}
 }
