@@ -100,8 +100,6 @@ public class ActioncardData_firebase : MonoBehaviour
         param_cardIndex = cardObj.GetComponent<Cards>().indexId.ToString();
         param_requiredAmount = requiredAmount;
         param_sender = sender;
-        // The caller's list is stored by reference, so changing it before the transaction runs
-        // changes what is sent.
         param_receiverList = receiver;
         param_timeQuantity = timeQuantity;
 
@@ -110,10 +108,12 @@ public class ActioncardData_firebase : MonoBehaviour
 
         // Each call publishes its own card: a second call in the same frame (Rent, then
         // DoubleTheRent) would otherwise set these fields again before the first transaction runs.
+        // The receivers are copied, so a caller that clears or reuses its list sends the same ones.
         string cardIndex = param_cardIndex;
+        List<string> receivers = new List<string>(receiver);
         reference.RunTransaction(mutableData =>
             {
-                param_cardIndex = cardIndex; param_requiredAmount = requiredAmount; param_sender = sender; param_receiverList = receiver; param_timeQuantity = timeQuantity;
+                param_cardIndex = cardIndex; param_requiredAmount = requiredAmount; param_sender = sender; param_receiverList = receivers; param_timeQuantity = timeQuantity;
                 return changeActionCardDataTransaction(mutableData);
             })
             .ContinueWith(task => {
@@ -145,7 +145,7 @@ public class ActioncardData_firebase : MonoBehaviour
         }
         else
         {
-            jsonData = GetAddActioncardDataJson;
+            jsonData = SendActionCardDetails(GetAddActioncardDataJson, param_cardIndex, param_requiredAmount, param_sender, param_receiverList, param_timeQuantity);
         }
         mutableData.Value = jsonData.ToString();
         return TransactionResult.Success(mutableData);

@@ -98,13 +98,18 @@ public class ActioncardSendData_firebase : MonoBehaviour
 
         param_renttaker = renttaker;
         param_otherusername = otherusername;
-        // The list is kept by reference, not copied, until the transaction reads it.
         param_rentpropertycards = rentpropertycards;
 
         DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).
             Child(Globals.myRoomId).Child("actioncardsend_data");
 
-        reference.RunTransaction(changeActioncardSendDataTransaction)
+        // Each call sends its own payment: a copy of the cards, set again for every run.
+        List<int> cards = new List<int>(rentpropertycards);
+        reference.RunTransaction(mutableData =>
+            {
+                param_renttaker = renttaker; param_rentpropertycards = cards; param_otherusername = otherusername;
+                return changeActioncardSendDataTransaction(mutableData);
+            })
             .ContinueWith(task => {
                 if (task.Exception != null)
                 {
@@ -134,7 +139,7 @@ public class ActioncardSendData_firebase : MonoBehaviour
         }
         else
         {
-            jsonData = GetAddActioncardSendDataJson;
+            jsonData = SendActioncardSendDataDetails(GetAddActioncardSendDataJson, param_renttaker, param_rentpropertycards, param_otherusername);
         }
         mutableData.Value = jsonData.ToString();
         return TransactionResult.Success(mutableData);

@@ -81,15 +81,19 @@ public class EvPlayerLeave_firebase : MonoBehaviour
 
     public void changePlayerLeaveDataToFirebase(List<string> playerIdList)
     {
-        // The caller's list is stored by reference and is edited below, so the caller sees ids
-        // removed.
         param_playerIdList = playerIdList;
        
 
         DatabaseReference reference = FirebaseDatabase.DefaultInstance.
            GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child("playerleave_data");
 
-        reference.RunTransaction(changePlayerLeaveDataTransaction)
+        // Each run edits its own copy of this call's ids, never the caller's list.
+        List<string> playerIds = new List<string>(playerIdList);
+        reference.RunTransaction(mutableData =>
+            {
+                param_playerIdList = new List<string>(playerIds);
+                return changePlayerLeaveDataTransaction(mutableData);
+            })
             .ContinueWith(task =>
             {
                 if (task.Exception != null)
@@ -105,7 +109,7 @@ public class EvPlayerLeave_firebase : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs again on conflicting writes; ids removed in an earlier run stay removed from the list.
+    /// Runs again on conflicting writes, each time from the call's full list of ids.
     /// </summary>
     TransactionResult changePlayerLeaveDataTransaction(MutableData mutableData)
     {

@@ -62,8 +62,8 @@ public class ForceDealDetailsEvent_firebase : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// The transaction callback reads these rather than its arguments; a second call before the
-	/// first commits replaces them.
+	/// The transaction callback reads these rather than its arguments; each run sets them again
+	/// from its own call's arguments.
 	/// </summary>
 	string param_playerId = string.Empty;
 	int param_cardId;
@@ -72,7 +72,11 @@ public class ForceDealDetailsEvent_firebase : MonoBehaviour
 		param_playerId = playerId;
 		param_cardId = cardId;
 		DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child("evforcedealcard");
-		reference.RunTransaction(this.changeForceDealDetailsEventTransaction)
+		reference.RunTransaction(mutableData =>
+			{
+				param_playerId = playerId; param_cardId = cardId;
+				return changeForceDealDetailsEventTransaction(mutableData);
+			})
 	  .ContinueWith(task => {
 		  if (task.Exception != null)
 		  {
@@ -99,9 +103,7 @@ public class ForceDealDetailsEvent_firebase : MonoBehaviour
 		}
 		else
 		{
-			// When the node is missing the template is written, so the given player and card are
-			// lost and need another call.
-			json = GetForceDealDetailsEventJson;
+			json = UpdateForceDealDetailsEvent(GetForceDealDetailsEventJson);
 		}
 		Debug.Log(" ------ changeForceDealDetailsEventTransaction >>" + json.ToString());
 		mutableData.Value = (json.ToString());

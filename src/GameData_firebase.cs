@@ -104,7 +104,11 @@ public class GameData_firebase : MonoBehaviour
 		Debug.Log("AddScore=============parameterStr>>>");
 		strParameter = parameterStr;
 		DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child("game_data");
-		reference.RunTransaction(this.AddOrEditGameDataTransaction)
+		reference.RunTransaction(mutableData =>
+			{
+				strParameter = parameterStr;
+				return AddOrEditGameDataTransaction(mutableData);
+			})
 	  .ContinueWith(task => {
 		  if (task.Exception != null)
 		  {

@@ -61,17 +61,22 @@ public class MatchMaking_firebase : MonoBehaviour {
 
     public List<string> playerUIds = new List<string>();
 
+    DatabaseReference roomReference;
+    EventHandler<ValueChangedEventArgs> roomChanged;
+
     /// <summary>
     /// Subscribes to the whole room record at DATABASE_NAME/myRoomId; requires Globals.myRoomId to
-    /// be set first, which getResponce does just before calling this.
+    /// be set first, which getResponce does just before calling this. The room asked before loses
+    /// its listener.
     /// </summary>
     void InitFirebaseCallBack()
     {
         Debug.Log("--------------InitFirebaseCallBack >>   " + Globals.myRoomId + "   kkkkk>>");
-        FirebaseDatabase.DefaultInstance
+        OnDestroy();
+        roomReference = FirebaseDatabase.DefaultInstance
          .GetReference(DATABASE_NAME)
-         .Child(Globals.myRoomId)
-         .ValueChanged += (object sender2, ValueChangedEventArgs e2) =>
+         .Child(Globals.myRoomId);
+        roomReference.ValueChanged += roomChanged = (object sender2, ValueChangedEventArgs e2) =>
          {
              if (e2.DatabaseError != null)
              {
@@ -94,15 +99,15 @@ public class MatchMaking_firebase : MonoBehaviour {
                  Globals.playerNameList_new.Clear();
                  playerUIds.Clear();
                  GameManager._instance.playerIdList.Clear();
-                 // Seats are numbered from 1 in the order the users hashtable enumerates, so with
-                 // three users the IDs are P1, P2, P3; every client must see the same order for
-                 // seats to agree.
+                 // Seats are numbered from 1 in the ordinal order of the users' ids, the same on
+                 // every client whatever order its hashtable enumerates, so with three users the
+                 // IDs are P1, P2, P3.
                  int ordering = 1;
                  MiniJsonObject mioUsers = mioData.GetJsonObject("users", true);
                  Hashtable htUsers = mioUsers.GetHashTable;
                  
                  Debug.Log("==========++++++++++++++++++========");
-                 foreach (DictionaryEntry userData in htUsers)
+                 foreach (DictionaryEntry userData in new SortedList(htUsers, StringComparer.Ordinal))
                  {
                      if (userData.Key.ToString() == Globals.uid)
                      {
@@ -133,6 +138,17 @@ public class MatchMaking_firebase : MonoBehaviour {
                 CreateAllPlayers();
              }
          };
+    }
+
+    /// <summary>
+    /// The room listener goes with this object.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (roomReference != null)
+        {
+            roomReference.ValueChanged -= roomChanged;
+        }
     }
 
     string sendAccessToken;

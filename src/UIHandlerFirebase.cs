@@ -530,7 +530,7 @@ public class UIHandlerFirebase : MonoBehaviour
 			Hashtable user = users[uids[i]] as Hashtable;
 			if (leftPlayers.IndexOf(id) != -1)
 			{
-				// EvPlayerLeave_firebase takes the ids it already holds out of the list it is given.
+				// A seat that left stays among the offline ones.
 				if (id != gm.MyID && currentOfflinePlayer.IndexOf(id) == -1)
 				{
 					currentOfflinePlayer.Add(id);
