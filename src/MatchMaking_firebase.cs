@@ -99,16 +99,18 @@ public class MatchMaking_firebase : MonoBehaviour {
                  Globals.playerNameList_new.Clear();
                  playerUIds.Clear();
                  GameManager._instance.playerIdList.Clear();
-                 // Seats are numbered from 1 in the ordinal order of the users' ids, the same on
-                 // every client whatever order its hashtable enumerates, so with three users the
-                 // IDs are P1, P2, P3.
+                 // Seats are numbered from 1 in the order the room's JSON text lists the users, the
+                 // same on every client (a hashtable's own order can differ between runtimes), so
+                 // with three users the IDs are P1, P2, P3.
                  int ordering = 1;
                  MiniJsonObject mioUsers = mioData.GetJsonObject("users", true);
                  Hashtable htUsers = mioUsers.GetHashTable;
+                 IDictionary usersInOrder = JsonMapper.ToObject(e2.Snapshot.GetRawJsonValue())["users"];
                  
                  Debug.Log("==========++++++++++++++++++========");
-                 foreach (DictionaryEntry userData in new SortedList(htUsers, StringComparer.Ordinal))
+                 foreach (string userId in usersInOrder.Keys)
                  {
+                     DictionaryEntry userData = new DictionaryEntry(userId, htUsers[userId]);
                      if (userData.Key.ToString() == Globals.uid)
                      {
                          // MyID stays unchanged if Globals.uid is not among the users.

@@ -77,7 +77,7 @@ public class TableTests
 	}
 
 	/// <summary>Presses Pass once the table has no write pending (no "Waiting" under LoaderObj), as a player waits out
-	/// the waiting sign: a pass pressed while the last play's writes are queued loses its turn change (PlayerData_firebase).</summary>
+	/// the waiting sign.</summary>
 	internal static void PassTurn(Player p)
 	{
 		var until = DateTime.Now.AddSeconds(10);
