@@ -127,6 +127,10 @@ public class PlayerData_firebase : MonoBehaviour
         DatabaseReference reference = FirebaseDatabase.DefaultInstance.GetReference(UIHandlerFirebase.DATABASE_NAME).Child(Globals.myRoomId).Child("player_data");
         if (value == "all")
         {
+            // This writes all the data, so the queue is cleared; the command itself stays at its
+            // head, for the completion below to remove.
+            firebaseCommands.Clear();
+            firebaseCommands.Add(value);
             reference.RunTransaction(this.ChangePlayerAllCardDataTransaction)
                   .ContinueWithOnMainThread(task =>
                   {
