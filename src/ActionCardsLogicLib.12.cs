@@ -713,12 +713,13 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
     /// <summary>
     /// Opens the opponent's property view for the player stored in actionIsOn, then resets
-    /// actionIsOn to -1 to mark that no action is pending. actionIsOn must still be a valid index
-    /// into playerArr when this runs.
+    /// actionIsOn to -1 to mark that no action is pending. With none pending on this client (the
+    /// target's, after a counter) there is no view to open.
     /// </summary>
     public void ConfiscationDeal()
     {
         Debug.Log("=========WWWWWWWWWWWWWWWWWWWWWWWWWW===========>>" + Globals.actionIsOn);
+        if (Globals.actionIsOn == -1) return;
 
         GameManager._instance.press_oponent_property_info(GameManager._instance.playerArr[Globals.actionIsOn]);
         

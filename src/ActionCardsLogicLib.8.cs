@@ -197,15 +197,17 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 						if (isfoundRejectorCardResult)
 						{
 							GameManager._instance.userGameTimerForRent();
-							// All steal and swap deal types share the ConfiscationDeal routine.
-							// The isX flag set afterwards tells it which variant to run.
+							// The deal is the card player's to run (its client restarts it). Here,
+							// on the target's client, no deal is pending, so ConfiscationDeal opens
+							// nothing and the isX flag stays off: it would offer this player the
+							// opponent's cards.
 							Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
 						}
 						else
 						{
 							ConfiscationDeal();
 						}
-						GameManager._instance.isConfiscation = true;
+						GameManager._instance.isConfiscation = false;
 					}
 					else if (prevActionCardCat_normal == "SlyDeal")
 					{
@@ -219,7 +221,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 						{
 							ConfiscationDeal();
 						}
-						GameManager._instance.isSly = true;
+						GameManager._instance.isSly = false;
 					}
 					else if (prevActionCardCat_normal == "PowerfulSlyDeal")
 					{
@@ -233,7 +235,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 						{
 							ConfiscationDeal();
 						}
-						GameManager._instance.isPowerfulSly = true;
+						GameManager._instance.isPowerfulSly = false;
 					}
 					else if (prevActionCardCat_normal == "JokerDeal")
 					{
@@ -247,7 +249,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 						{
 							ConfiscationDeal();
 						}
-						GameManager._instance.isJokerDeal = true;
+						GameManager._instance.isJokerDeal = false;
 					}
 					else if (prevActionCardCat_normal == "DealBreaker")
 					{
@@ -261,7 +263,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 						{
 							ConfiscationDeal();
 						}
-						GameManager._instance.isDealBreaker = true;
+						GameManager._instance.isDealBreaker = false;
 					}
 					else if (prevActionCardCat_normal == "MerchantDeal")
 					{
@@ -281,7 +283,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 						{
 							ConfiscationDeal();
 						}
-						GameManager._instance.isForcedDeal = true;
+						GameManager._instance.isForcedDeal = false;
 					}
 				}
 				else

@@ -150,7 +150,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                     {
                         GameManager._instance.userGameTimerForRent();
                         // SlyDeal, PowerfulSlyDeal, JokerDeal, DealBreaker and ForcedDeal all
-                        // resolve through ConfiscationDeal. Only the flag set afterwards differs.
+                        // resolve through ConfiscationDeal on the card player's client.
                         Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
                     }
                     else
@@ -158,9 +158,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                         ConfiscationDeal();
                     }
 
-                    // The flag is set after the call, so it still holds when ConfiscationDeal runs
-                    // at once.
-                    GameManager._instance.isConfiscation = true;
+                    // This is the target's client: no deal is pending here, so ConfiscationDeal
+                    // opens nothing and the flag stays off (it would offer this player the
+                    // opponent's cards).
+                    GameManager._instance.isConfiscation = false;
 
                 } else if (prevActionCardCat_normal == "SlyDeal") {
                     bool isFound = isFoundAnyRejectorCard(receiver);
@@ -175,7 +176,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                         ConfiscationDeal();
                     }
 
-                    GameManager._instance.isSly = true;
+                    GameManager._instance.isSly = false;
 
                 }
                 else if (prevActionCardCat_normal == "PowerfulSlyDeal")
@@ -192,7 +193,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                         ConfiscationDeal();
                     }
 
-                    GameManager._instance.isPowerfulSly = true;
+                    GameManager._instance.isPowerfulSly = false;
                 }
                 else if (prevActionCardCat_normal == "JokerDeal")
                 {
@@ -208,7 +209,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                         ConfiscationDeal();
                     }
 
-                    GameManager._instance.isJokerDeal = true;
+                    GameManager._instance.isJokerDeal = false;
                 } else if (prevActionCardCat_normal == "DealBreaker") {
 
                     bool isFound = isFoundAnyRejectorCard(receiver);
@@ -223,7 +224,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                         ConfiscationDeal();
                     }
 
-                    GameManager._instance.isDealBreaker = true;
+                    GameManager._instance.isDealBreaker = false;
                 } else if (prevActionCardCat_normal == "MerchantDeal") {
                     // For MerchantDeal the pending call is cancelled instead of scheduled, and its
                     // flag is cleared.
@@ -239,7 +240,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                         ConfiscationDeal();
                     }
 
-                    GameManager._instance.isForcedDeal = true;
+                    GameManager._instance.isForcedDeal = false;
 
                 }
 

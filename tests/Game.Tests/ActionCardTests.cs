@@ -281,4 +281,35 @@ public class ActionCardTests
 		Assert.DoesNotContain("PassButton", a.Show(T.TrimEnd('/')));
 		Assert.Equal(7, HandSize(a));
 	}
+
+	/// <summary>Seed 830: P1 Yellow 3, Just say no; P2 Sly deal and draws Powerful no. P2's Sly deal,
+	/// P1's Just say no, P2's Powerful no: P1, the target, sees the Powerful no and P2 takes the card; on P1's next turn
+	/// P2's properties offer P1 nothing to take.</summary>
+	[Fact]
+	public void PowerfulNoAgainstJustSayNoLetsTheSlyDealStandOnTheTargetsClientToo()
+	{
+		using var table = new Table(0, 2, 830, 2);
+		Player a = table.P[0], b = table.P[1];
+		Play(a, "Yellow 3", T + "HitAreaP/Spot0");
+		Pass(a);
+		MyTurn(b, 7);
+		Play(b, "Sly deal", "ActionCardArea");
+		a.WaitFor("has used Sly Deal on you.", 20, T + "MsgBoxes");
+		a.Do("click " + Card(a, "Just say no") + "/btnPlayNow");
+		b.WaitFor("has placed Just Say No card.", 20, T + "MsgBoxes");
+		b.Do("click " + Card(b, "Powerful no") + "/btnPlayNow");
+		a.WaitFor("has placed Powerful No card.", 20, T + "MsgBoxes");
+
+		b.WaitFor("OppPropertyPanel", 40, T.TrimEnd('/'));
+		b.Do("wait 0.3");
+		Click(b, "OppPropertyPanel/Slots/Slot0/Yellow 3(Clone)");
+		Click(b, "SubSetPanel/Container/Yellow 3(Clone)/btnGiveBackToPropertyPile");
+		a.WaitFor(Money("3"), 20, "Canvas/OpponentPanels/Player2/TotalProperty");
+		Pass(b);
+		MyTurn(a, 7);
+		a.Do("click Canvas/OpponentPanels/Player2/PropertyInfo");
+		a.Do("wait 0.3");
+		Click(a, "OppPropertyPanel/Slots/Slot0/Yellow 3(Clone)");
+		Assert.DoesNotContain("btnGiveBackToPropertyPile", a.Show(T + "SubSetPanel"));
+	}
 }
