@@ -171,11 +171,12 @@ public class PlayerData_firebase : MonoBehaviour
                       if (handCardCallback != null)
                       {
                           Debug.Log("--- handCardCallback calling after handcard");
-                          handCardCallback();
+                          // The queue goes on first, so that a command the callback queues starts once, by itself.
                           if (firebaseCommands.Count > 0)
                           {
                               changePlayerDataToFirebase2(firebaseCommands[0]);
                           }
+                          handCardCallback();
                           handCardCallback = null;
                       }
                       else if (firebaseCommands.Count > 0)
@@ -233,11 +234,12 @@ public class PlayerData_firebase : MonoBehaviour
                       if (propertyCardCallback != null)
                       {
                           Debug.Log("--- propertyCardCallback calling after property");
-                          propertyCardCallback(1);
+                          // The queue goes on first, so that a command the callback queues starts once, by itself.
                           if (firebaseCommands.Count > 0)
                           {
                               changePlayerDataToFirebase2(firebaseCommands[0]);
                           }
+                          propertyCardCallback(1);
                           propertyCardCallback = null;
                       }
                       else if (firebaseCommands.Count > 0)
