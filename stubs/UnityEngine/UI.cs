@@ -182,6 +182,6 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Networking
 {
-	// Imported by src (ActionCardsLogicLib.3.cs); nothing of it is used.
+	// Imported by src (ActionCardsLogicLib.RentTrayAndDispatch.cs); nothing of it is used.
 	internal static class NamespaceMarker { }
 }
