@@ -139,9 +139,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         // The first four children of the action area are kept; only children from index 4 upward
         // are destroyed. Destroy is deferred to the end of the frame, so childCount and GetChild
         // stay stable while looping.
-        int num = 4;
         int childCount = GameManager._instance.actionCardAreaDummy.transform.childCount;
-        for (int i = num; i < childCount; i++)
+        for (int i = 4; i < childCount; i++)
         {
             Debug.Log("HHHHHHHHHHHHHHHHHHHHHHHHHHHHHHHHHH>>" + GameManager._instance.actionCardAreaDummy.transform.GetChild(i));
             UnityEngine.Object.Destroy(GameManager._instance.actionCardAreaDummy.transform.GetChild(i).gameObject);
