@@ -156,26 +156,26 @@ public partial class ActionCardsLogicLib : MonoBehaviour
     /// </summary>
     public void revertTheActionCardToHand(GameObject cardObjPlayed)
     {
-        GameObject gameObject = null;
+        GameObject newCardObj = null;
         int count = GameManager._instance.myHandsCards.Count;
         // A fresh card is built from the prefab named by the played card's indexId rather than
         // moving the played object, which is destroyed below.
-        gameObject = (Resources.Load(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardObjPlayed.GetComponent<Cards>().indexId])) as GameObject);
-        gameObject = UnityEngine.Object.Instantiate(gameObject);
+        newCardObj = (Resources.Load(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardObjPlayed.GetComponent<Cards>().indexId])) as GameObject);
+        newCardObj = UnityEngine.Object.Instantiate(newCardObj);
         // The clone must carry the same indexId so the ownership lists and prefab lookups still
         // refer to the same card.
-        gameObject.GetComponent<Cards>().IndexId = cardObjPlayed.GetComponent<Cards>().indexId;
-        if (gameObject.GetComponent<Cards>().dualCardRotateBtn != null)
+        newCardObj.GetComponent<Cards>().IndexId = cardObjPlayed.GetComponent<Cards>().indexId;
+        if (newCardObj.GetComponent<Cards>().dualCardRotateBtn != null)
         {
-            gameObject.GetComponent<Cards>().dualCardRotateBtn.SetActive(true);
+            newCardObj.GetComponent<Cards>().dualCardRotateBtn.SetActive(true);
         }
-        GameManager._instance.myHandsCards.Add(gameObject);
+        GameManager._instance.myHandsCards.Add(newCardObj);
         // myCardsPosHolder is indexed by the hand count taken before the Add, so the new card
         // lands in the first free slot; with 5 cards in hand it goes to slot 5. There must be a
         // holder at that index or this throws.
-        gameObject.transform.position = new Vector3(GameManager._instance.myCardsPosHolder[count].transform.position.x, GameManager._instance.myCardsPosHolder[count].transform.position.y, GameManager._instance.myCardsPosHolder[count].transform.position.z);
-        gameObject.transform.SetParent(GameManager._instance.myCardsPosHolder[count].transform);
-        gameObject.transform.localScale = Vector3.one;
+        newCardObj.transform.position = new Vector3(GameManager._instance.myCardsPosHolder[count].transform.position.x, GameManager._instance.myCardsPosHolder[count].transform.position.y, GameManager._instance.myCardsPosHolder[count].transform.position.z);
+        newCardObj.transform.SetParent(GameManager._instance.myCardsPosHolder[count].transform);
+        newCardObj.transform.localScale = Vector3.one;
         GameManager._instance.refreshCardPosition();
         // Only ids P1 to P5 are recorded; any other MyID puts the card back in the hand without
         // adding it to a user list.
