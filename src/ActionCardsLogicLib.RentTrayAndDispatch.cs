@@ -212,7 +212,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 continue;
 
             cat = GameManager._instance.convertSplitStrToStr(eachPropertyCard, 3);
-            if (cardValue["cardType"] != (object)"Bonus")
+            if (cardValue["cardType"] != "Bonus")
             {
                 toBeConfiscatedCardIndexList.Add(index);
                 toBeChannged_CardsList.Add(i);
