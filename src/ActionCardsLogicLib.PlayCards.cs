@@ -577,9 +577,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		moneyTotal = 0;
 		for (int k = 0; k < GameManager._instance.user2_moneyCards.Count; k++)
 		{
-			int cardIndex2 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_moneyCards[k], 0));
-			Hashtable cardInfo2 = GameManager._instance.CardsInfo[cardIndex2] as Hashtable;
-			moneyTotal += Convert.ToInt32(cardInfo2["eachCardValue"]);
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_moneyCards[k], 0));
+			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
+			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
 		if (countedPlayers < selectedOpponentList.Count)
 		{
@@ -603,9 +603,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		moneyTotal = 0;
 		for (int l = 0; l < GameManager._instance.user3_moneyCards.Count; l++)
 		{
-			int cardIndex3 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_moneyCards[l], 0));
-			Hashtable cardInfo3 = GameManager._instance.CardsInfo[cardIndex3] as Hashtable;
-			moneyTotal += Convert.ToInt32(cardInfo3["eachCardValue"]);
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_moneyCards[l], 0));
+			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
+			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
 		if (countedPlayers < selectedOpponentList.Count)
 		{
@@ -629,9 +629,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		moneyTotal = 0;
 		for (int m = 0; m < GameManager._instance.user4_moneyCards.Count; m++)
 		{
-			int cardIndex4 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_moneyCards[m], 0));
-			Hashtable cardInfo4 = GameManager._instance.CardsInfo[cardIndex4] as Hashtable;
-			moneyTotal += Convert.ToInt32(cardInfo4["eachCardValue"]);
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_moneyCards[m], 0));
+			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
+			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
 		if (countedPlayers < selectedOpponentList.Count)
 		{
@@ -654,9 +654,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		moneyTotal = 0;
 		for (int n = 0; n < GameManager._instance.user5_moneyCards.Count; n++)
 		{
-			int cardIndex5 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_moneyCards[n], 0));
-			Hashtable cardInfo5 = GameManager._instance.CardsInfo[cardIndex5] as Hashtable;
-			moneyTotal += Convert.ToInt32(cardInfo5["eachCardValue"]);
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_moneyCards[n], 0));
+			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
+			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
 		if (countedPlayers < selectedOpponentList.Count)
 		{
@@ -728,9 +728,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					propertyTotal = 0;
 					for (int r = 0; r < GameManager._instance.user2_propertyCards.Count; r++)
 					{
-						int propIndex2 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_propertyCards[r], 0));
-						Hashtable propInfo2 = GameManager._instance.CardsInfo[propIndex2] as Hashtable;
-						propertyTotal += Convert.ToInt32(propInfo2["eachCardValue"]);
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_propertyCards[r], 0));
+						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
+						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
 					if (propertyTotal <= lowestProperty)
 					{
@@ -744,9 +744,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					propertyTotal = 0;
 					for (int r = 0; r < GameManager._instance.user3_propertyCards.Count; r++)
 					{
-						int propIndex3 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_propertyCards[r], 0));
-						Hashtable propInfo3 = GameManager._instance.CardsInfo[propIndex3] as Hashtable;
-						propertyTotal += Convert.ToInt32(propInfo3["eachCardValue"]);
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_propertyCards[r], 0));
+						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
+						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
 					if (propertyTotal <= lowestProperty)
 					{
@@ -760,9 +760,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					propertyTotal = 0;
 					for (int r = 0; r < GameManager._instance.user4_propertyCards.Count; r++)
 					{
-						int propIndex4 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_propertyCards[r], 0));
-						Hashtable propInfo4 = GameManager._instance.CardsInfo[propIndex4] as Hashtable;
-						propertyTotal += Convert.ToInt32(propInfo4["eachCardValue"]);
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_propertyCards[r], 0));
+						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
+						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
 					if (propertyTotal <= lowestProperty)
 					{
@@ -776,9 +776,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					propertyTotal = 0;
 					for (int r = 0; r < GameManager._instance.user5_propertyCards.Count; r++)
 					{
-						int propIndex5 = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_propertyCards[r], 0));
-						Hashtable propInfo5 = GameManager._instance.CardsInfo[propIndex5] as Hashtable;
-						propertyTotal += Convert.ToInt32(propInfo5["eachCardValue"]);
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_propertyCards[r], 0));
+						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
+						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
 					if (propertyTotal <= lowestProperty)
 					{
