@@ -47,12 +47,12 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         // Counts only the leading entries that have a colour, in the dictionary's enumeration
         // order. Slots after the first empty colour are never searched, even if later ones are
         // filled.
-        int unfilledArray = 0;
+        int filledSlotCount = 0;
         foreach (KeyValuePair<int, string> item in GameManager._instance.indexColorPropertyDictionary)
         {
             if (item.Value != string.Empty)
             {
-                unfilledArray++;
+                filledSlotCount++;
             }
             else
             {
@@ -62,7 +62,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         for (int _x = 0; _x < colorArr.Count; _x++)
         {
-            for (int _id = 0; _id < unfilledArray; _id++)
+            for (int _id = 0; _id < filledSlotCount; _id++)
             {
                 // Position slots are reached by enumeration index rather than by key, so this
                 // relies on the same order used in the count above.
