@@ -74,9 +74,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                     // In a property card string, field 2 holds the colour and field 4 holds the
                     // position slot the card sits in.
                     string _propertyCardColor = GameManager._instance.convertSplitStrToStr(myCardArr[j], 2);
-                    int thirdValue = int.Parse(GameManager._instance.convertSplitStrToStr(myCardArr[j], 4));
+                    int propertyCardPosIndex = int.Parse(GameManager._instance.convertSplitStrToStr(myCardArr[j], 4));
 
-                    if (item.Key == thirdValue && colorArr[_x] == _propertyCardColor)
+                    if (item.Key == propertyCardPosIndex && colorArr[_x] == _propertyCardColor)
                     {
                         isCard = true;
                         // This break leaves only the innermost card loop. isCard stays true from
