@@ -1209,7 +1209,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
     {
         // Cancels any earlier timer so that only one InvokeMethod is ever scheduled.
         cancelInvokeForDemogame();
-        Invoke("InvokeMethod", (float)Globals.tempWaitTimeForLeaveUser);
+        Invoke("InvokeMethod", Globals.tempWaitTimeForLeaveUser);
     }
     public void cancelInvokeForDemogame()
     {
