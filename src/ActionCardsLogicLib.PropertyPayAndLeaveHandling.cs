@@ -105,7 +105,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
         Dictionary<int,int> cardsListWithValue = new Dictionary<int, int>();
 
-        int id2 = 0;
+        int sendPropertyValue = 0;
 
         // Aliases the player's own list rather than copying it, so the removals further down
         // change GameManager state directly.
@@ -208,7 +208,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             }
 
 
-            checkForCardToGiveRent(cardsListWithValue, restOfTheRent, propertyCardsAsRent1, id2, restOfTheRent, propertyCardsAsRent2);
+            checkForCardToGiveRent(cardsListWithValue, restOfTheRent, propertyCardsAsRent1, sendPropertyValue, restOfTheRent, propertyCardsAsRent2);
 
 
             for (int i = 0; i < propertyCardsAsRent2.Count; i++)
@@ -219,7 +219,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 
             // Resets the shared scratch state between the two strategy calls so the second one
             // does not inherit results from the first.
-            id2 = 0;
+            sendPropertyValue = 0;
             propertyCardsAsRent1.Clear();
             cardsListWithValue.Clear();
 
@@ -230,7 +230,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             }
 
 
-            checkForCardToGiveRent_OtherWay(cardsListWithValue, restOfTheRent, propertyCardsAsRent1, id2, restOfTheRent, propertyCardsAsRent);
+            checkForCardToGiveRent_OtherWay(cardsListWithValue, restOfTheRent, propertyCardsAsRent1, sendPropertyValue, restOfTheRent, propertyCardsAsRent);
 
 
             for (int i = 0; i < propertyCardsAsRent.Count; i++)
