@@ -282,9 +282,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
                 // that id in the hand is added.
                 for (int j = propertyCards.Count - 1; j >= 0; j--)
                 {
-                    int id2_ = int.Parse(GameManager._instance.convertSplitStrToStr(propertyCards[j], 0));
+                    int cardId = int.Parse(GameManager._instance.convertSplitStrToStr(propertyCards[j], 0));
 
-                    if (id == id2_)
+                    if (id == cardId)
                     {
                         realList.Add(propertyCards[j]);
                     }
