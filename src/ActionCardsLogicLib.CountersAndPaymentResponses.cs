@@ -399,8 +399,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 
         // Receivers are listed as "Player" plus the seat digit, which is a different format from
         // MyID.
-        string str1 = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
-        if(receiver.IndexOf(str1)>-1){
+        string currentPlayerId = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
+        if(receiver.IndexOf(currentPlayerId)>-1){
             // This block is for the user to whom this MonopolyDeal action is performed.
 
             // Destroy all cards in showing in Rent Panel
@@ -483,7 +483,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 
         // Only the demand's owner and its targets keep the receiver list. Other clients leave
         // rentPayerList empty.
-        if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(str1)>-1)){
+        if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(currentPlayerId)>-1)){
             // This assigns the same list object rather than a copy, so later changes to receiver
             // also show here.
             rentPayerList = receiver;
@@ -523,8 +523,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
             rentActionCardZoom.enabled = true;
         }
 
-        string str1 = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
-        if(receiver.IndexOf(str1)>-1){
+        string currentPlayerId = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
+        if(receiver.IndexOf(currentPlayerId)>-1){
             // This block is for the user to whom this rent action is performed.
 
             // Destroy all cards in showing in Rent Panel
@@ -563,7 +563,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
         }
 
 
-        if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(str1)>-1)){
+        if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(currentPlayerId)>-1)){
             rentPayerList = receiver;
 
             if(rentTaker == GameManager._instance.MyID){
@@ -607,8 +607,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 			rentActionCardZoom.enabled = true;
 		}
 
-		string str1 = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
-		if(receiver.IndexOf(str1)>-1){
+		string currentPlayerId = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
+		if(receiver.IndexOf(currentPlayerId)>-1){
 			// This block is for the user to whom this rent action is performed.
 
 			// Destroy all cards in showing in Rent Panel
@@ -644,7 +644,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 		}
 
 
-		if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(str1)>-1)){
+		if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(currentPlayerId)>-1)){
 			rentPayerList = receiver;
 
 			if(rentTaker == GameManager._instance.MyID){
@@ -689,8 +689,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 			rentActionCardZoom.enabled = true;
 		}
 
-		string str1 = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
-		if(receiver.IndexOf(str1)>-1){
+		string currentPlayerId = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
+		if(receiver.IndexOf(currentPlayerId)>-1){
 			// This block is for the user to whom this rent action is performed.
 
 			// Destroy all cards in showing in Rent Panel
@@ -727,7 +727,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 		}
 
 
-		if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(str1)>-1)){
+		if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(currentPlayerId)>-1)){
             // receiver[0] is read here, so receiver must not be empty. The list is replaced only
             // when its first receiver is not already listed.
             if(rentPayerList.IndexOf(receiver[0])==-1)
@@ -775,8 +775,8 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 			rentActionCardZoom.enabled = true;
 		}
 
-		string str1 = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
-		if(receiver.IndexOf(str1)>-1){
+		string currentPlayerId = "Player" + GameManager._instance.MyID.Substring(GameManager._instance.MyID.Length - 1);
+		if(receiver.IndexOf(currentPlayerId)>-1){
 			// This block is for the user to whom this rent action is performed.
 
 			// Destroy all cards in showing in Rent Panel
@@ -812,7 +812,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour {
 		}
 
 
-		if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(str1)>-1)){
+		if(( rentTaker == GameManager._instance.MyID) || (receiver.IndexOf(currentPlayerId)>-1)){
 
             if(rentPayerList.IndexOf(receiver[0])==-1)
             {
