@@ -44,36 +44,36 @@ public partial class ActionCardsLogicLib : MonoBehaviour
     public void cardStollenSender()
     {
         GameObject MyCard = null;
-        List<int> tempList = new List<int>();
-        // tempList starts as a new list, so an unmatched sender name adds the card to a throwaway
+        List<int> thiefHand = new List<int>();
+        // thiefHand starts as a new list, so an unmatched sender name adds the card to a throwaway
         // list and no shared hand gains it.
         if (userName_sender_cardThief == "P1")
         {
-            tempList = GameManager._instance.user1;
+            thiefHand = GameManager._instance.user1;
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
         else if (userName_sender_cardThief == "P2")
         {
-            tempList = GameManager._instance.user2;
+            thiefHand = GameManager._instance.user2;
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
         else if (userName_sender_cardThief == "P3")
         {
-            tempList = GameManager._instance.user3;
+            thiefHand = GameManager._instance.user3;
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
         else if (userName_sender_cardThief == "P4")
         {
-            tempList = GameManager._instance.user4;
+            thiefHand = GameManager._instance.user4;
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
         else if (userName_sender_cardThief == "P5")
         {
-            tempList = GameManager._instance.user5;
+            thiefHand = GameManager._instance.user5;
             MyCard = Resources.Load<GameObject>(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardId_cardThief]));
             MyCard = Instantiate(MyCard);
         }
@@ -81,31 +81,31 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         Destroy(MyCard);
         // Adding before removing means a card whose id appears in both lists is still counted for
         // the thief after the removal.
-        tempList.Add(cardId_cardThief);
+        thiefHand.Add(cardId_cardThief);
 
-        List<int> tempList2 = new List<int>();
+        List<int> victimHand = new List<int>();
         if (userName_receiver_cardThief == "Player1")
         {
-            tempList2 = GameManager._instance.user1;
+            victimHand = GameManager._instance.user1;
         }
         else if (userName_receiver_cardThief == "Player2")
         {
-            tempList2 = GameManager._instance.user2;
+            victimHand = GameManager._instance.user2;
         }
         else if (userName_receiver_cardThief == "Player3")
         {
-            tempList2 = GameManager._instance.user3;
+            victimHand = GameManager._instance.user3;
         }
         else if (userName_receiver_cardThief == "Player4")
         {
-            tempList2 = GameManager._instance.user4;
+            victimHand = GameManager._instance.user4;
         }
         else if (userName_receiver_cardThief == "Player5")
         {
-            tempList2 = GameManager._instance.user5;
+            victimHand = GameManager._instance.user5;
         }
         // List.Remove takes out only the first matching id and does nothing when the id is absent.
-        tempList2.Remove(cardId_cardThief);
+        victimHand.Remove(cardId_cardThief);
 
         // The push follows both list changes so other clients never get a state where the card is
         // in neither hand or in both.
