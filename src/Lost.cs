@@ -128,15 +128,14 @@ public class Lost : MonoBehaviour {
 	void CalculateXpBarValue()
 	{
 		// Finds the first threshold at or above the current XP; if none, the bar stays as it is.
-		int tempVal=int.Parse(Globals.myCurrentXp);
+		int currXp=int.Parse(Globals.myCurrentXp);
 		for (int i = 0; i < Globals.RequiredXpForLevelChange.Length; i++)
 		{
-			if (tempVal <= Globals.RequiredXpForLevelChange[i])
+			if (currXp <= Globals.RequiredXpForLevelChange[i])
 			{
 
-				print("the number next to the:- xpval: " + tempVal +" next num:  " + Globals.RequiredXpForLevelChange[i]);
-				int num1 = Globals.RequiredXpForLevelChange[i];
-				if (num1 == 0)
+				print("the number next to the:- xpval: " + currXp +" next num:  " + Globals.RequiredXpForLevelChange[i]);
+				if (Globals.RequiredXpForLevelChange[i] == 0)
 				{
 					XpBarFillScript.xpBarInstance.CallXpBar(0);
 				}
@@ -145,12 +144,11 @@ public class Lost : MonoBehaviour {
 					float percentage = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
 					print("Percentage value =  " + percentage);
 
-					float newVal = percentage;
-                    print("dounble newVal: " + newVal);
+                    print("dounble newVal: " + percentage);
 
 					// Percent is rounded to a whole number, e.g. 99.6 becomes 100, which counts as
 					// a level-up.
-					int newValue = Convert.ToInt32(Math.Round(newVal));
+					int newValue = Convert.ToInt32(Math.Round(percentage));
                     print("New value " + newValue);
 					// At 100 the level shown goes up by one and the bar drops to 0 after three
 					// seconds; the percent is spent, so that no screen raises it again.
