@@ -255,17 +255,16 @@ public class Profile : MonoBehaviour
 
 	void CalculateXpBarValue()
 	{
-        int desiredVal = int.Parse(Globals.myCurrentXp);
+        int currXp = int.Parse(Globals.myCurrentXp);
 
         // Finds the first level threshold at or above the current XP; a threshold of 0 shows an
         // empty bar.
         for (int i = 0; i < Globals.RequiredXpForLevelChange.Length; i++)
         {
-            if (desiredVal <= Globals.RequiredXpForLevelChange[i])
+            if (currXp <= Globals.RequiredXpForLevelChange[i])
             {
-                print("the number next to the:- xpval: " + desiredVal + " next num:  " + Globals.RequiredXpForLevelChange[i]);
-                int newVal = Globals.RequiredXpForLevelChange[i];
-                if (newVal == 0)
+                print("the number next to the:- xpval: " + currXp + " next num:  " + Globals.RequiredXpForLevelChange[i]);
+                if (Globals.RequiredXpForLevelChange[i] == 0)
                 {
                     XpBarFillScript.xpBarInstance.CallXpBar(0);
                 }
@@ -275,11 +274,10 @@ public class Profile : MonoBehaviour
 
                     print("Percentage value =  " + myCurrentXpPercentVal);
 
-                    var newVa = myCurrentXpPercentVal;
-                    print("dounble newVal: " + newVa);
+                    print("dounble newVal: " + myCurrentXpPercentVal);
 
                     // The server percentage is rounded to a whole number, e.g. 99.6 becomes 100.
-                    int fitablevalue = System.Convert.ToInt32(System.Math.Round(newVa));
+                    int fitablevalue = System.Convert.ToInt32(System.Math.Round(myCurrentXpPercentVal));
                     print("New value " + fitablevalue);
 
 
