@@ -370,8 +370,7 @@ public class Home : MonoBehaviour
 
 
                     float xpPercent = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
-                    float amount = (float)xpPercent;
-                    int roundedXpValue = Convert.ToInt32(Math.Round(amount));
+                    int roundedXpValue = Convert.ToInt32(Math.Round(xpPercent));
 
                     // A percentage that rounds to 100 (99.5 or more) counts as a level-up. The
                     // level is raised locally, and ResetProgressBar empties the bar 3 s after it
