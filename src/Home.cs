@@ -239,11 +239,11 @@ public class Home : MonoBehaviour
                 else
                 {
                     // Fallback when the server has no profile picture. As the callback is written,
-                    // error code 0 clears the URL and any other code treats arg as the image URL
+                    // code 0 clears the URL and any other code treats arg as the image URL
                     // to load.
-                    FirebaseImageUpload._instance.DownloadImage(Globals.uid, (arg, errorCode) =>
+                    FirebaseImageUpload._instance.DownloadImage(Globals.uid, (arg, successCode) =>
                     {
-                        if (errorCode == 0)
+                        if (successCode == 0)
                         {
                             Debug.Log(arg);
                             Globals.userProfImgUrl = string.Empty;
