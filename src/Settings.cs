@@ -18,7 +18,7 @@ public class Settings : MonoBehaviour
 
     public GameObject instructionContent_English;
     public GameObject instructionContent_Arabic;
-    private GameObject mytutorial;
+    private GameObject myInstruction;
     public GameObject tutorial;
     public GameObject posHolderForTutorial;
     public GameObject posHolderForinstruction;
@@ -52,17 +52,17 @@ public class Settings : MonoBehaviour
         // Any value other than "Arabic" falls back to the English scroll prefab.
         if (Globals.languageChoosen == "Arabic")
         {
-            mytutorial = Instantiate(Resources.Load("myprefab/instruction/actuall_scroll_arabic")) as GameObject;
+            myInstruction = Instantiate(Resources.Load("myprefab/instruction/actuall_scroll_arabic")) as GameObject;
         }
         else {
-            mytutorial = Instantiate(Resources.Load("myprefab/instruction/actuall_scroll")) as GameObject;
+            myInstruction = Instantiate(Resources.Load("myprefab/instruction/actuall_scroll")) as GameObject;
         }
 
         // Parenting before setting local position and scale makes the zero offset and unit scale
         // apply relative to the holder.
-        mytutorial.transform.SetParent(posHolderForinstruction.transform);
-        mytutorial.transform.localPosition = new Vector3(0, 0, 0);
-        mytutorial.transform.localScale = new Vector3(1f, 1f, 1f);
+        myInstruction.transform.SetParent(posHolderForinstruction.transform);
+        myInstruction.transform.localPosition = new Vector3(0, 0, 0);
+        myInstruction.transform.localScale = new Vector3(1f, 1f, 1f);
     }
     public void press_Tutorial()
     {
@@ -73,7 +73,7 @@ public class Settings : MonoBehaviour
         instructionPanel.SetActive(false);
         // Only the latest instance is tracked; opening instructions twice before closing leaves
         // the earlier copy alive.
-        Destroy(mytutorial);
+        Destroy(myInstruction);
         // Unloads the prefab assets loaded through Resources once the destroyed instance no longer
         // references them.
         Resources.UnloadUnusedAssets();
