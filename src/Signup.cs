@@ -246,9 +246,9 @@ public class Signup : MonoBehaviour
         SceneManager.LoadScene("Login");
         msgBox.SetActive(false);
     }
-    void ShowHideLoader(bool flag)
+    void ShowHideLoader(bool show)
     {
-        loadingAnimation.SetActive(flag);
+        loadingAnimation.SetActive(show);
     }
 
 }
