@@ -239,11 +239,11 @@ public class Home : MonoBehaviour
                 else
                 {
                     // Fallback when the server has no profile picture. As the callback is written,
-                    // error code 0 clears the URL and any other code treats arg as the image URL
+                    // code 0 clears the URL and any other code treats arg as the image URL
                     // to load.
-                    FirebaseImageUpload._instance.DownloadImage(Globals.uid, (arg, errorCode) =>
+                    FirebaseImageUpload._instance.DownloadImage(Globals.uid, (arg, successCode) =>
                     {
-                        if (errorCode == 0)
+                        if (successCode == 0)
                         {
                             Debug.Log(arg);
                             Globals.userProfImgUrl = string.Empty;
@@ -370,8 +370,7 @@ public class Home : MonoBehaviour
 
 
                     float xpPercent = float.Parse(Globals.myCurrentXpPercent, System.Globalization.CultureInfo.InvariantCulture);
-                    float amount = (float)xpPercent;
-                    int roundedXpValue = Convert.ToInt32(Math.Round(amount));
+                    int roundedXpValue = Convert.ToInt32(Math.Round(xpPercent));
 
                     // A percentage that rounds to 100 (99.5 or more) counts as a level-up. The
                     // level is raised locally, and ResetProgressBar empties the bar 3 s after it
