@@ -141,15 +141,15 @@ public class ConfiscationPropertyCardDetailsEvent : MonoBehaviour
         // The playerId and card list replace the previous confiscation; earlier events are not
         // kept.
         parent.AddField("playerId", param_playerId);
-        MiniJsonArray cardAmountListArrayObj = new MiniJsonArray();
+        MiniJsonArray cardIdListArrayObj = new MiniJsonArray();
         // Card ids are wrapped as {"id": n}, so cards 2 and 7 become [{"id":2},{"id":7}].
         for (int i = 0; i < param_cardIdList.Count; i++)
         {
-            MiniJsonObject cardAmountListObj = new MiniJsonObject();
-            cardAmountListObj.AddField("id", param_cardIdList[i]);
-            cardAmountListArrayObj.Add(cardAmountListObj);
+            MiniJsonObject cardIdObj = new MiniJsonObject();
+            cardIdObj.AddField("id", param_cardIdList[i]);
+            cardIdListArrayObj.Add(cardIdObj);
         }
-        parent.AddField("cardIdList", cardAmountListArrayObj.GetArrayList());
+        parent.AddField("cardIdList", cardIdListArrayObj.GetArrayList());
 
         return parent;
     }
