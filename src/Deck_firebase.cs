@@ -96,10 +96,10 @@ public class Deck_firebase : MonoBehaviour
         MiniJsonArray deck = new MiniJsonArray();
         for (int i = 0; i < GameManager._instance.deckCards.Count; i++)
         {
-            MiniJsonObject propertyCards = new MiniJsonObject();
-            propertyCards.AddField("id", GameManager._instance.deckCards[i]);
-            propertyCards.AddField("value", GameManager._instance.deckCards_name[i]);
-            deck.Add(propertyCards);
+            MiniJsonObject deckCard = new MiniJsonObject();
+            deckCard.AddField("id", GameManager._instance.deckCards[i]);
+            deckCard.AddField("value", GameManager._instance.deckCards_name[i]);
+            deck.Add(deckCard);
         }
         parent.AddField("deck", deck);
 
@@ -120,9 +120,9 @@ public class Deck_firebase : MonoBehaviour
 
         for (int i = 0; i < GameManager._instance.deckCards.Count; i++)
         {
-            MiniJsonObject propertyCards = new MiniJsonObject();
-            propertyCards.AddField("id", GameManager._instance.deckCards[i]);
-            miniJsonArray.Add(propertyCards);
+            MiniJsonObject deckCard = new MiniJsonObject();
+            deckCard.AddField("id", GameManager._instance.deckCards[i]);
+            miniJsonArray.Add(deckCard);
         }
         parentData.AddField("deck", miniJsonArray);
 
@@ -194,9 +194,9 @@ public class Deck_firebase : MonoBehaviour
         // Appending to the stored array means a retried transaction starts from fresh data and
         // adds the card once.
         MiniJsonArray deck = parent.GetJsonArray("deck", true);
-        MiniJsonObject propertyCards = new MiniJsonObject();
-        propertyCards.AddField("id", cardId);
-        deck.Add(propertyCards);
+        MiniJsonObject deckCard = new MiniJsonObject();
+        deckCard.AddField("id", cardId);
+        deck.Add(deckCard);
         parent.AddField("deck", deck);
 
 
