@@ -60,15 +60,15 @@ public class MoneyCardUpdateFirebase : MonoBehaviour {
         MiniJsonObject serializedDict = new MiniJsonObject();
         serializedDict.AddField("renttaker", _renttaker);
         serializedDict.AddField("rentpayer", _rentpayer);
-        MiniJsonArray actionArray = new MiniJsonArray();
+        MiniJsonArray moneyCardArray = new MiniJsonArray();
         for (int i = 0; i < _moneyCards.Count; i++)
         {
             MiniJsonObject serializedCardDict = new MiniJsonObject();
             serializedCardDict.AddField("id", _moneyCards[i]);
             Debug.Log("adding " + _moneyCards[i]);
-            actionArray.Add(serializedCardDict);
+            moneyCardArray.Add(serializedCardDict);
         }
-        serializedDict.AddField("moneyCards", actionArray.GetArrayList());
+        serializedDict.AddField("moneyCards", moneyCardArray.GetArrayList());
         Debug.Log("========================MiniJsonObject SendMoneySendDataDetails >>" + serializedDict.ToString());
         return serializedDict;
     }
