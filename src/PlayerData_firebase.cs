@@ -103,10 +103,10 @@ public class PlayerData_firebase : MonoBehaviour
     /// </summary>
     public void changePlayerDataToFirebase(string value) {
         GameManager._instance.loaderObj.SetActive(true);
-        GameObject tempCard = Instantiate(Resources.Load("myprefab/popup/Waiting")) as GameObject;
-        tempCard.transform.SetParent(GameManager._instance.loaderObj.transform);
-        tempCard.transform.localPosition = new Vector3(0, 0, 0);
-        tempCard.transform.localScale = new Vector3(1, 1, 1);
+        GameObject waitingPopup = Instantiate(Resources.Load("myprefab/popup/Waiting")) as GameObject;
+        waitingPopup.transform.SetParent(GameManager._instance.loaderObj.transform);
+        waitingPopup.transform.localPosition = new Vector3(0, 0, 0);
+        waitingPopup.transform.localScale = new Vector3(1, 1, 1);
         firebaseCommands.Add(value);
         Debug.Log("------------ " + GameManager._instance.MyID);
         for (int i = 0; i < firebaseCommands.Count; i++)
@@ -143,8 +143,8 @@ public class PlayerData_firebase : MonoBehaviour
                           Debug.Log("--- all card complete BIG BIG BIG 000000000000000000");
                           Debug.Log("childCount ============>>" + GameManager._instance.loaderObj.transform.childCount);
                           if (GameManager._instance.loaderObj.transform.childCount > 0) {
-                              GameObject card2 = GameManager._instance.loaderObj.transform.GetChild(0).gameObject;
-                              Destroy(card2);
+                              GameObject waitingPopup = GameManager._instance.loaderObj.transform.GetChild(0).gameObject;
+                              Destroy(waitingPopup);
                           }
                           Resources.UnloadUnusedAssets();
                           GameManager._instance.loaderObj.SetActive(false);
@@ -275,8 +275,8 @@ public class PlayerData_firebase : MonoBehaviour
                                   // Destroy takes effect at end of frame, so childCount stays the
                                   // same during this loop and every child is visited.
                                   for (int j=0; j< GameManager._instance.loaderObj.transform.childCount; j++){
-                                      GameObject card2 = GameManager._instance.loaderObj.transform.GetChild(j).gameObject;
-                                      Destroy(card2);
+                                      GameObject waitingPopup = GameManager._instance.loaderObj.transform.GetChild(j).gameObject;
+                                      Destroy(waitingPopup);
                                   }
                               }
                               GameManager._instance.loaderObj.SetActive(false);
