@@ -12,7 +12,7 @@ public class CardPropertyRotateTap : MonoBehaviour
 	void Awake()
 	{	
 		me = gameObject; 
-		cardType = (GetComponent<Cards> () as Cards).cardType;
+		cardType = GetComponent<Cards> ().cardType;
 		btn = GetComponent<Button> ();
 
 	}

@@ -12,10 +12,10 @@ public class CardPropertyTap : MonoBehaviour
 	void Awake()
 	{
 		me = gameObject; 
-		cardType = (GetComponent<Cards> () as Cards).cardType;
+		cardType = GetComponent<Cards> ().cardType;
 		// Read once in Awake, so later changes to colorId from rotation don't show up in this
 		// field.
-		cardColorId = (GetComponent<Cards> () as Cards).colorId;
+		cardColorId = GetComponent<Cards> ().colorId;
 		btn = GetComponent<Button> ();
 
 	}

@@ -15,7 +15,7 @@ public class CardTap : MonoBehaviour
 	void Awake()
 	{
 		me = gameObject; 
-		cardType = (GetComponent<Cards> () as Cards).cardType;
+		cardType = GetComponent<Cards> ().cardType;
 		btn = GetComponent<Button> ();
 	}
 	
