@@ -637,7 +637,7 @@ public class GameManager : MonoBehaviour
             playerArr[ite2].GetComponent<PlayerPanel>().playerName.text = name;
             // Player colours are looked up by 1-based seat number, so seat n uses index n-1 of the
             // colour arrays.
-            playerArr[ite2].GetComponent<PlayerPanel>().highLightObj.color = new Color32((byte)Globals.playerColorR[int.Parse(myList[ite2]) - 1], (byte)Globals.playerColorG[int.Parse(myList[ite2]) - 1], (byte)Globals.playerColorB[int.Parse(myList[ite2]) - 1], 255);
+            playerArr[ite2].GetComponent<PlayerPanel>().highLightObj.color = new Color32(Globals.playerColorR[int.Parse(myList[ite2]) - 1], Globals.playerColorG[int.Parse(myList[ite2]) - 1], Globals.playerColorB[int.Parse(myList[ite2]) - 1], 255);
             playerArr[ite2].GetComponent<PlayerPanel>().startLoadImage();
         }
     }
@@ -3179,7 +3179,7 @@ public class GameManager : MonoBehaviour
                     if (tempCardObj.GetComponent<Outline>())
                     {
                         tempCardObj.GetComponent<Outline>().enabled = true;
-                        tempCardObj.GetComponent<Outline>().effectColor = new Color32((byte)Globals.playerColorR[payerId - 1], (byte)Globals.playerColorG[payerId - 1], (byte)Globals.playerColorB[payerId - 1], 255);
+                        tempCardObj.GetComponent<Outline>().effectColor = new Color32(Globals.playerColorR[payerId - 1], Globals.playerColorG[payerId - 1], Globals.playerColorB[payerId - 1], 255);
 
                     }
                 }
@@ -3341,7 +3341,7 @@ public class GameManager : MonoBehaviour
                         Outline outline = cardObjCopy.GetComponent<Outline>();
                         Debug.Log("==Color Color Color Color Color Color Color==============>>" + Globals.playerColorR[lastNumber - 1] + ":" + Globals.playerColorG[lastNumber - 1] + ":" + Globals.playerColorB[lastNumber - 1]);
                         outline.enabled = true;
-                        outline.effectColor = new Color32((byte)Globals.playerColorR[lastNumber - 1], (byte)Globals.playerColorG[lastNumber - 1], (byte)Globals.playerColorB[lastNumber - 1], 255);
+                        outline.effectColor = new Color32(Globals.playerColorR[lastNumber - 1], Globals.playerColorG[lastNumber - 1], Globals.playerColorB[lastNumber - 1], 255);
                     }
                 }
             }
