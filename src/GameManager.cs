@@ -671,7 +671,7 @@ public class GameManager : MonoBehaviour
         }
         if (PrefabRef._instance.totalPrefabCardArr[x] == "You pay not me English")
         {
-            if (cnt != 17 && deckCards.Count > 1)
+            if (cnt != num_youpaynotme && deckCards.Count > 1)
             {
                 x = deckCards[1];
             }
