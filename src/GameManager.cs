@@ -397,29 +397,29 @@ public class GameManager : MonoBehaviour
 
         // Rejection sampling: each draw repeats until it finds a card index not already placed in
         // an earlier slot, so the result is a permutation of 0..totalCards-1. The loop runs until
-        // the draw is not a duplicate, even though the flag's name reads the other way. Draws get
+        // the draw is not a duplicate. Draws get
         // slower near the end, when few unused indices are left.
         totalcardIdIndexAfterSuffle = new int[totalCards];
         totalCardArr = new GameObject[totalCards];
         for (int ite = 0; ite < totalCards; ite++)
         {
             int randIndex;
-            bool alreadyExist;
+            bool isNewIndex;
             do
             {
                 randIndex = UnityEngine.Random.Range(0, totalCards);
 
-                alreadyExist = true;
+                isNewIndex = true;
                 for (int ite2 = 0; ite2 < ite; ite2++)
                 {
                     if (randIndex == totalcardIdIndexAfterSuffle[ite2])
                     {
-                        alreadyExist = false;
+                        isNewIndex = false;
                         break;
                     }
                 }
             }
-            while (!alreadyExist);
+            while (!isNewIndex);
             totalcardIdIndexAfterSuffle[ite] = randIndex;
         }
 
