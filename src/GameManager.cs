@@ -1016,7 +1016,7 @@ public class GameManager : MonoBehaviour
             // Find index
             string currCardColor = string.Empty;
             int currPosId = -1;
-            float my = float.MaxValue;
+            float nearestDistance = float.MaxValue;
             float objectPosMeasurement = 0f;
 
             // Finding the closest drop holder by absolute distance
@@ -1025,9 +1025,9 @@ public class GameManager : MonoBehaviour
                 // Squared distance ranks the holders the same way as real distance and skips the
                 // square root. The nearest holder becomes the drop target.
                 objectPosMeasurement = (cardObj.transform.position - myPropertyCardHolder[i].transform.position).sqrMagnitude;
-                if (my > objectPosMeasurement)
+                if (nearestDistance > objectPosMeasurement)
                 {
-                    my = objectPosMeasurement;
+                    nearestDistance = objectPosMeasurement;
                     currPosId = i;
                 }
             }
