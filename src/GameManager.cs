@@ -4480,38 +4480,38 @@ public class GameManager : MonoBehaviour
     {
         List<string> temp = new List<string>();
         List<string> tempCardList = new List<string>();
-        List<int> tempMoneyCardList = new List<int>();
+        List<int> tempHandCardList = new List<int>();
 
         List<string> tempMoneyCardListNew = new List<string>();
 
         if (leavedUser == "P1")
         {
             tempCardList = user1_propertyCards;
-            tempMoneyCardList = user1;
+            tempHandCardList = user1;
             tempMoneyCardListNew = user1_moneyCards;
         }
         else if (leavedUser == "P2")
         {
             tempCardList = user2_propertyCards;
-            tempMoneyCardList = user2;
+            tempHandCardList = user2;
             tempMoneyCardListNew = user2_moneyCards;
         }
         else if (leavedUser == "P3")
         {
             tempCardList = user3_propertyCards;
-            tempMoneyCardList = user3;
+            tempHandCardList = user3;
             tempMoneyCardListNew = user3_moneyCards;
         }
         else if (leavedUser == "P4")
         {
             tempCardList = user4_propertyCards;
-            tempMoneyCardList = user4;
+            tempHandCardList = user4;
             tempMoneyCardListNew = user4_moneyCards;
         }
         else if (leavedUser == "P5")
         {
             tempCardList = user5_propertyCards;
-            tempMoneyCardList = user5;
+            tempHandCardList = user5;
             tempMoneyCardListNew = user5_moneyCards;
         }
 
@@ -4521,7 +4521,7 @@ public class GameManager : MonoBehaviour
         {
             deckCards.Add(int.Parse(convertSplitStrToStr(tempCardList[ite], 0)));
         }
-        deckCards.AddRange(tempMoneyCardList);
+        deckCards.AddRange(tempHandCardList);
 
         for (int ite = 0; ite < tempMoneyCardListNew.Count; ite++)
         {
