@@ -4552,11 +4552,10 @@ public class GameManager : MonoBehaviour
             return;
 
         List<string> tempList = new List<string>();
-        int cId = cardId;
         for (int ite = 0; ite < myPropertyCardList.Count; ite++)
         {
             int r = int.Parse(convertSplitStrToStr(myPropertyCardList[ite], 0));
-            if (cId == r)
+            if (cardId == r)
             {
                 tempList.Add(myPropertyCardList[ite]);
                 Destroy(myPropertyCardObjList[ite]);
