@@ -4853,12 +4853,12 @@ public class GameManager : MonoBehaviour
         int cardPrice = 100;
         for (int ite = 0; ite < cardArray.Count; ite++)
         {
-            int intlt = int.Parse(convertSplitStrToStr(cardArray[ite], 0));
-            Hashtable cardHoldingList = CardsInfo[intlt] as Hashtable;
-            int intlt_ = System.Convert.ToInt32(cardHoldingList["moneyValue"]);
-            if (cardPrice > intlt_)
+            int cardId = int.Parse(convertSplitStrToStr(cardArray[ite], 0));
+            Hashtable cardHoldingList = CardsInfo[cardId] as Hashtable;
+            int moneyValue = System.Convert.ToInt32(cardHoldingList["moneyValue"]);
+            if (cardPrice > moneyValue)
             {
-                cardPrice = intlt_;
+                cardPrice = moneyValue;
             }
         }
         return cardPrice;
