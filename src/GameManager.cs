@@ -2779,11 +2779,9 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public string convertSplitStrToStr(string Str, int index)
     {
-        string splitStr = Str;
-        string[] splitArr = splitStr.Split(new char[] { '_' });
-        string item = splitArr[index];
+        string[] splitArr = Str.Split(new char[] { '_' });
 
-        return item;
+        return splitArr[index];
     }
 
     public void allCardSpecialFunc(int posIndex, List<string> propertyList)

@@ -130,8 +130,7 @@ public class PropertyCardReposition : MonoBehaviour
     public string convertSplitStrToStr(string Str, int index)
     {
         string[] splitStr = Str.Split('_');
-        string tmpStr = splitStr[index];
-        return tmpStr;
+        return splitStr[index];
     }
 
     #endregion 
