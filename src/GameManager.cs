@@ -3330,8 +3330,8 @@ public class GameManager : MonoBehaviour
             {
                 if (cardObjCopy.GetComponent<Cards>().cat == "Money" || cardObjCopy.GetComponent<Cards>().cat == "Action" || cardObjCopy.GetComponent<Cards>().cat == "Bonus")
                 {
-                    int payerId = moneyCardListForMarkerList.IndexOf(r);
-                    string accessId = moneyCardPayerIdListForMarker[payerId];
+                    int cardPlayerPos = moneyCardListForMarkerList.IndexOf(r);
+                    string accessId = moneyCardPayerIdListForMarker[cardPlayerPos];
                     int lastNumber = int.Parse(accessId.Substring(accessId.Length - 1));
 
                     if (cardObjCopy.GetComponent<Outline>())
