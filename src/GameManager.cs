@@ -3771,7 +3771,7 @@ public class GameManager : MonoBehaviour
             // order first met, so values 1, 3, 1 use slots 0, 1, 0.
             Dictionary<string, int> valueToPosHolder = new Dictionary<string, int>();
             int cardId;
-            int position;
+            int cardIndex;
             int angle = 0;
             string colorIdSTR = string.Empty;
 
@@ -3802,14 +3802,14 @@ public class GameManager : MonoBehaviour
                         cnt++;
                     }
                 }
-                position = int.Parse(convertSplitStrToStr(cards[j], 0));
+                cardIndex = int.Parse(convertSplitStrToStr(cards[j], 0));
                 angle = int.Parse(convertSplitStrToStr(cards[j], 1));
-                tempCardObj = Resources.Load<GameObject>($"myprefab/cards/{PrefabRef._instance.totalPrefabCardArr[position]}");
+                tempCardObj = Resources.Load<GameObject>($"myprefab/cards/{PrefabRef._instance.totalPrefabCardArr[cardIndex]}");
                 tempCardObj = Instantiate(tempCardObj);
                 if (searchType == "Property")
                 {
                     tempCardObj.GetComponent<Cards>().colorId = cardColorId;
-                    tempCardObj.GetComponent<Cards>().indexId = position;
+                    tempCardObj.GetComponent<Cards>().indexId = cardIndex;
                     // For Deal Breaker, only full sets or bonus cards without a PrivateArea on
                     // their holder get the take button. If none are found, the "no full set"
                     // message is shown and the mode is cancelled.
