@@ -79,18 +79,18 @@ public class DemoGame : MonoBehaviour
     /// </summary>
     private int GetPlayerIndex(string name)
     {
-        // A name with no '_' splits into one element, and strArray[1] then throws.
-        string[] strArray = name.Split(new char[] { '_' });
-        int num = -1;
+        // A name with no '_' splits into one element, and nameParts[1] then throws.
+        string[] nameParts = name.Split(new char[] { '_' });
+        int index = -1;
         for (int i = 0; i < this.keylist.Count; i++)
         {
-            if (strArray[1] == this.keylist[i])
+            if (nameParts[1] == this.keylist[i])
             {
-                num = i;
+                index = i;
                 break;
             }
         }
-        return num + 1;
+        return index + 1;
     }
 
     public void SendSuffleCardsEvent()
