@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // On Bonus card prefabs: when the card joins a property set, the large face button is hidden and
-// the small badge shown (ActionCardsLogicLib.10, GameManager).
+// the small badge shown (ActionCardsLogicLib, GameManager).
 public class SpecialBonusCardhandler : MonoBehaviour {
 
 	public GameObject LargeBtn;
