@@ -397,29 +397,29 @@ public class GameManager : MonoBehaviour
 
         // Rejection sampling: each draw repeats until it finds a card index not already placed in
         // an earlier slot, so the result is a permutation of 0..totalCards-1. The loop runs until
-        // the draw is not a duplicate, even though the flag's name reads the other way. Draws get
+        // the draw is not a duplicate. Draws get
         // slower near the end, when few unused indices are left.
         totalcardIdIndexAfterSuffle = new int[totalCards];
         totalCardArr = new GameObject[totalCards];
         for (int ite = 0; ite < totalCards; ite++)
         {
             int randIndex;
-            bool alreadyExist;
+            bool isNewIndex;
             do
             {
                 randIndex = UnityEngine.Random.Range(0, totalCards);
 
-                alreadyExist = true;
+                isNewIndex = true;
                 for (int ite2 = 0; ite2 < ite; ite2++)
                 {
                     if (randIndex == totalcardIdIndexAfterSuffle[ite2])
                     {
-                        alreadyExist = false;
+                        isNewIndex = false;
                         break;
                     }
                 }
             }
-            while (!alreadyExist);
+            while (!isNewIndex);
             totalcardIdIndexAfterSuffle[ite] = randIndex;
         }
 
@@ -637,7 +637,7 @@ public class GameManager : MonoBehaviour
             playerArr[ite2].GetComponent<PlayerPanel>().playerName.text = name;
             // Player colours are looked up by 1-based seat number, so seat n uses index n-1 of the
             // colour arrays.
-            playerArr[ite2].GetComponent<PlayerPanel>().highLightObj.color = new Color32((byte)Globals.playerColorR[int.Parse(myList[ite2]) - 1], (byte)Globals.playerColorG[int.Parse(myList[ite2]) - 1], (byte)Globals.playerColorB[int.Parse(myList[ite2]) - 1], 255);
+            playerArr[ite2].GetComponent<PlayerPanel>().highLightObj.color = new Color32(Globals.playerColorR[int.Parse(myList[ite2]) - 1], Globals.playerColorG[int.Parse(myList[ite2]) - 1], Globals.playerColorB[int.Parse(myList[ite2]) - 1], 255);
             playerArr[ite2].GetComponent<PlayerPanel>().startLoadImage();
         }
     }
@@ -671,7 +671,7 @@ public class GameManager : MonoBehaviour
         }
         if (PrefabRef._instance.totalPrefabCardArr[x] == "You pay not me English")
         {
-            if (cnt != 17 && deckCards.Count > 1)
+            if (cnt != num_youpaynotme && deckCards.Count > 1)
             {
                 x = deckCards[1];
             }
@@ -1016,7 +1016,7 @@ public class GameManager : MonoBehaviour
             // Find index
             string currCardColor = string.Empty;
             int currPosId = -1;
-            float my = float.MaxValue;
+            float nearestDistance = float.MaxValue;
             float objectPosMeasurement = 0f;
 
             // Finding the closest drop holder by absolute distance
@@ -1025,9 +1025,9 @@ public class GameManager : MonoBehaviour
                 // Squared distance ranks the holders the same way as real distance and skips the
                 // square root. The nearest holder becomes the drop target.
                 objectPosMeasurement = (cardObj.transform.position - myPropertyCardHolder[i].transform.position).sqrMagnitude;
-                if (my > objectPosMeasurement)
+                if (nearestDistance > objectPosMeasurement)
                 {
-                    my = objectPosMeasurement;
+                    nearestDistance = objectPosMeasurement;
                     currPosId = i;
                 }
             }
@@ -2779,11 +2779,9 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public string convertSplitStrToStr(string Str, int index)
     {
-        string splitStr = Str;
-        string[] splitArr = splitStr.Split(new char[] { '_' });
-        string item = splitArr[index];
+        string[] splitArr = Str.Split(new char[] { '_' });
 
-        return item;
+        return splitArr[index];
     }
 
     public void allCardSpecialFunc(int posIndex, List<string> propertyList)
@@ -3179,7 +3177,7 @@ public class GameManager : MonoBehaviour
                     if (tempCardObj.GetComponent<Outline>())
                     {
                         tempCardObj.GetComponent<Outline>().enabled = true;
-                        tempCardObj.GetComponent<Outline>().effectColor = new Color32((byte)Globals.playerColorR[payerId - 1], (byte)Globals.playerColorG[payerId - 1], (byte)Globals.playerColorB[payerId - 1], 255);
+                        tempCardObj.GetComponent<Outline>().effectColor = new Color32(Globals.playerColorR[payerId - 1], Globals.playerColorG[payerId - 1], Globals.playerColorB[payerId - 1], 255);
 
                     }
                 }
@@ -3332,8 +3330,8 @@ public class GameManager : MonoBehaviour
             {
                 if (cardObjCopy.GetComponent<Cards>().cat == "Money" || cardObjCopy.GetComponent<Cards>().cat == "Action" || cardObjCopy.GetComponent<Cards>().cat == "Bonus")
                 {
-                    int payerId = moneyCardListForMarkerList.IndexOf(r);
-                    string accessId = moneyCardPayerIdListForMarker[payerId];
+                    int cardPlayerPos = moneyCardListForMarkerList.IndexOf(r);
+                    string accessId = moneyCardPayerIdListForMarker[cardPlayerPos];
                     int lastNumber = int.Parse(accessId.Substring(accessId.Length - 1));
 
                     if (cardObjCopy.GetComponent<Outline>())
@@ -3341,7 +3339,7 @@ public class GameManager : MonoBehaviour
                         Outline outline = cardObjCopy.GetComponent<Outline>();
                         Debug.Log("==Color Color Color Color Color Color Color==============>>" + Globals.playerColorR[lastNumber - 1] + ":" + Globals.playerColorG[lastNumber - 1] + ":" + Globals.playerColorB[lastNumber - 1]);
                         outline.enabled = true;
-                        outline.effectColor = new Color32((byte)Globals.playerColorR[lastNumber - 1], (byte)Globals.playerColorG[lastNumber - 1], (byte)Globals.playerColorB[lastNumber - 1], 255);
+                        outline.effectColor = new Color32(Globals.playerColorR[lastNumber - 1], Globals.playerColorG[lastNumber - 1], Globals.playerColorB[lastNumber - 1], 255);
                     }
                 }
             }
@@ -3773,7 +3771,7 @@ public class GameManager : MonoBehaviour
             // order first met, so values 1, 3, 1 use slots 0, 1, 0.
             Dictionary<string, int> valueToPosHolder = new Dictionary<string, int>();
             int cardId;
-            int position;
+            int cardIndex;
             int angle = 0;
             string colorIdSTR = string.Empty;
 
@@ -3804,14 +3802,14 @@ public class GameManager : MonoBehaviour
                         cnt++;
                     }
                 }
-                position = int.Parse(convertSplitStrToStr(cards[j], 0));
+                cardIndex = int.Parse(convertSplitStrToStr(cards[j], 0));
                 angle = int.Parse(convertSplitStrToStr(cards[j], 1));
-                tempCardObj = Resources.Load<GameObject>($"myprefab/cards/{PrefabRef._instance.totalPrefabCardArr[position]}");
+                tempCardObj = Resources.Load<GameObject>($"myprefab/cards/{PrefabRef._instance.totalPrefabCardArr[cardIndex]}");
                 tempCardObj = Instantiate(tempCardObj);
                 if (searchType == "Property")
                 {
                     tempCardObj.GetComponent<Cards>().colorId = cardColorId;
-                    tempCardObj.GetComponent<Cards>().indexId = position;
+                    tempCardObj.GetComponent<Cards>().indexId = cardIndex;
                     // For Deal Breaker, only full sets or bonus cards without a PrivateArea on
                     // their holder get the take button. If none are found, the "no full set"
                     // message is shown and the mode is cancelled.
@@ -4480,38 +4478,38 @@ public class GameManager : MonoBehaviour
     {
         List<string> temp = new List<string>();
         List<string> tempCardList = new List<string>();
-        List<int> tempMoneyCardList = new List<int>();
+        List<int> tempHandCardList = new List<int>();
 
         List<string> tempMoneyCardListNew = new List<string>();
 
         if (leavedUser == "P1")
         {
             tempCardList = user1_propertyCards;
-            tempMoneyCardList = user1;
+            tempHandCardList = user1;
             tempMoneyCardListNew = user1_moneyCards;
         }
         else if (leavedUser == "P2")
         {
             tempCardList = user2_propertyCards;
-            tempMoneyCardList = user2;
+            tempHandCardList = user2;
             tempMoneyCardListNew = user2_moneyCards;
         }
         else if (leavedUser == "P3")
         {
             tempCardList = user3_propertyCards;
-            tempMoneyCardList = user3;
+            tempHandCardList = user3;
             tempMoneyCardListNew = user3_moneyCards;
         }
         else if (leavedUser == "P4")
         {
             tempCardList = user4_propertyCards;
-            tempMoneyCardList = user4;
+            tempHandCardList = user4;
             tempMoneyCardListNew = user4_moneyCards;
         }
         else if (leavedUser == "P5")
         {
             tempCardList = user5_propertyCards;
-            tempMoneyCardList = user5;
+            tempHandCardList = user5;
             tempMoneyCardListNew = user5_moneyCards;
         }
 
@@ -4521,7 +4519,7 @@ public class GameManager : MonoBehaviour
         {
             deckCards.Add(int.Parse(convertSplitStrToStr(tempCardList[ite], 0)));
         }
-        deckCards.AddRange(tempMoneyCardList);
+        deckCards.AddRange(tempHandCardList);
 
         for (int ite = 0; ite < tempMoneyCardListNew.Count; ite++)
         {
@@ -4552,11 +4550,10 @@ public class GameManager : MonoBehaviour
             return;
 
         List<string> tempList = new List<string>();
-        int cId = cardId;
         for (int ite = 0; ite < myPropertyCardList.Count; ite++)
         {
             int r = int.Parse(convertSplitStrToStr(myPropertyCardList[ite], 0));
-            if (cId == r)
+            if (cardId == r)
             {
                 tempList.Add(myPropertyCardList[ite]);
                 Destroy(myPropertyCardObjList[ite]);
@@ -4854,12 +4851,12 @@ public class GameManager : MonoBehaviour
         int cardPrice = 100;
         for (int ite = 0; ite < cardArray.Count; ite++)
         {
-            int intlt = int.Parse(convertSplitStrToStr(cardArray[ite], 0));
-            Hashtable cardHoldingList = CardsInfo[intlt] as Hashtable;
-            int intlt_ = System.Convert.ToInt32(cardHoldingList["moneyValue"]);
-            if (cardPrice > intlt_)
+            int cardId = int.Parse(convertSplitStrToStr(cardArray[ite], 0));
+            Hashtable cardHoldingList = CardsInfo[cardId] as Hashtable;
+            int moneyValue = System.Convert.ToInt32(cardHoldingList["moneyValue"]);
+            if (cardPrice > moneyValue)
             {
-                cardPrice = intlt_;
+                cardPrice = moneyValue;
             }
         }
         return cardPrice;
