@@ -146,13 +146,13 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		{
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime + Globals.TotalEvtBufferTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 		else
 		{
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 
@@ -171,13 +171,13 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		{
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime + Globals.TotalEvtBufferTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 		else
 		{
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 
@@ -197,7 +197,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		{
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime + Globals.TotalEvtBufferTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 
@@ -216,7 +216,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		// any sync.
 		if (lowestCardValue == 100)
 		{
-			GameManager._instance.userComment.SetActive(value: true);
+			GameManager._instance.userComment.SetActive(true);
 			if (Globals.languageChoosen == "Arabic")
 			{
 				GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("الخصم لا يملك أرض مناسبة لبطاقتك");
@@ -225,7 +225,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			{
 				GameManager._instance.userCommentTxt.text = "Opponent has no property cards to use your action.";
 			}
-			GameManager._instance.rentPanel.SetActive(value: false);
+			GameManager._instance.rentPanel.SetActive(false);
 			revertTheActionCardToHand(dragCard);
 		}
 		else
@@ -246,14 +246,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 				// this component. The opponent's chance to reject and the steal resolve on the
 				// same schedule.
 				Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 			else
 			{
 				Invoke("ConfiscationDeal", Globals.generalWaitingTimeForAction);
 				GameManager._instance.pauseTimer();
 				GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 		}
 	}
@@ -266,7 +266,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		int lowestCardValue = GameManager._instance.checkForOpponentLowestCardValue(selectedOpponent_PropCard);
 		if (lowestCardValue == 100)
 		{
-			GameManager._instance.userComment.SetActive(value: true);
+			GameManager._instance.userComment.SetActive(true);
 			if (Globals.languageChoosen == "Arabic")
 			{
 				GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("الخصم لا يملك أرض مناسبة لبطاقتك");
@@ -275,7 +275,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			{
 				GameManager._instance.userCommentTxt.text = "Opponent has no property cards to use your action.";
 			}
-			GameManager._instance.rentPanel.SetActive(value: false);
+			GameManager._instance.rentPanel.SetActive(false);
 			revertTheActionCardToHand(dragCard);
 		}
 		else
@@ -296,14 +296,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 				// The Sly Deal steal resolves through the same ConfiscationDeal callback. The
 				// isSly flag set above tells the callback which deal is running.
 				Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 			else
 			{
 				Invoke("ConfiscationDeal", Globals.generalWaitingTimeForAction);
 				GameManager._instance.pauseTimer();
 				GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 		}
 	}
@@ -316,7 +316,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		int lowestCardValue = GameManager._instance.checkForOpponentLowestCardValue(selectedOpponent_PropCard);
 		if (lowestCardValue == 100)
 		{
-			GameManager._instance.userComment.SetActive(value: true);
+			GameManager._instance.userComment.SetActive(true);
 			if (Globals.languageChoosen == "Arabic")
 			{
 				GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("الخصم لا يملك أرض مناسبة لبطاقتك");
@@ -325,7 +325,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			{
 				GameManager._instance.userCommentTxt.text = "Opponent has no property cards to use your action.";
 			}
-			GameManager._instance.rentPanel.SetActive(value: false);
+			GameManager._instance.rentPanel.SetActive(false);
 			revertTheActionCardToHand(dragCard);
 		}
 		else
@@ -343,14 +343,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 				GameManager._instance.pauseTimer();
 				GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime);
 				Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 			else
 			{
 				Invoke("ConfiscationDeal", Globals.generalWaitingTimeForAction);
 				GameManager._instance.pauseTimer();
 				GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 		}
 	}
@@ -376,14 +376,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime);
 			Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 		else
 		{
 			Invoke("ConfiscationDeal", Globals.generalWaitingTimeForAction);
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 
@@ -395,7 +395,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		int lowestCardValue = GameManager._instance.checkForOpponentLowestCardValue(selectedOpponent_PropCard);
 		if (lowestCardValue == 100)
 		{
-			GameManager._instance.userComment.SetActive(value: true);
+			GameManager._instance.userComment.SetActive(true);
 			if (Globals.languageChoosen == "Arabic")
 			{
 				GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("الخصم لا يملك أرض مناسبة لبطاقتك");
@@ -404,7 +404,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			{
 				GameManager._instance.userCommentTxt.text = "Opponent has no property cards to use your action.";
 			}
-			GameManager._instance.rentPanel.SetActive(value: false);
+			GameManager._instance.rentPanel.SetActive(false);
 			revertTheActionCardToHand(dragCard);
 		}
 		else
@@ -422,14 +422,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 				GameManager._instance.pauseTimer();
 				GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime);
 				Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 			else
 			{
 				Invoke("ConfiscationDeal", Globals.generalWaitingTimeForAction);
 				GameManager._instance.pauseTimer();
 				GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-				GameManager._instance.waitForOpponent.SetActive(value: true);
+				GameManager._instance.waitForOpponent.SetActive(true);
 			}
 		}
 	}
@@ -458,14 +458,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime);
 			Invoke("MerchantDeal", Globals.TotalAdditionalTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 		else
 		{
 			Invoke("MerchantDeal", Globals.generalWaitingTimeForAction);
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 
@@ -486,14 +486,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime);
 			Invoke("ConfiscationDeal", Globals.TotalAdditionalTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 		else
 		{
 			Invoke("ConfiscationDeal", Globals.generalWaitingTimeForAction);
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.generalWaitingTimeForAction);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 
@@ -864,7 +864,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		}
 		else
 		{
-			GameManager._instance.userComment.SetActive(value: true);
+			GameManager._instance.userComment.SetActive(true);
 			if (Globals.languageChoosen == "Arabic")
 			{
 				GameManager._instance.userCommentTxt.text = MyArabicFixer.Fix("لا يمكن تنفيذ الأكشن حيث أن بطاقات الخصم قليلة");
@@ -884,7 +884,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		{
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime + Globals.TotalEvtBufferTime);
-			GameManager._instance.waitForOpponent.SetActive(value: true);
+			GameManager._instance.waitForOpponent.SetActive(true);
 		}
 	}
 }
