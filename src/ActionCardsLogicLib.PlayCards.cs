@@ -78,7 +78,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		// Green light adds to the current move count. Play again, below, replaces the move count
 		// instead.
 		Globals.tempMoveCount += Globals.greenLightMoveBonus;
-		GameManager._instance.userMoveCountTxt.text = string.Empty + Globals.tempMoveCount;
+		GameManager._instance.userMoveCountTxt.text = Globals.tempMoveCount.ToString();
 		string myID = GameManager._instance.MyID;
 		ActioncardData_firebase._instance.changeActionCardDataToFirebase(cardObj, string.Empty, myID, new List<string>(), "0");
 	}
@@ -88,7 +88,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		rentPayerList.Clear();
 		Sounds._instance.playAgainEffect();
 		Globals.tempMoveCount = Globals.playAgainMoveBonus;
-		GameManager._instance.userMoveCountTxt.text = string.Empty + Globals.tempMoveCount;
+		GameManager._instance.userMoveCountTxt.text = Globals.tempMoveCount.ToString();
 		// With an empty hand the player draws 5 cards, otherwise 2. The count passed to
 		// changeDeckToFirebase must match the number of draws in each branch.
 		if (GameManager._instance.myHandsCards.Count == 0)
@@ -288,7 +288,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			Globals.actionIsOn = id;
 			noOfPlayerPaid = 0;
 			noOfPlayerHasToBePaid = 1;
-			UnityEngine.Debug.Log("<<<<<<<<<<<<<<<<<<<<<>>>>>>>>>>>>>>>>>>>>>selectedOpponentList [0] >>" + selectedOpponentList[0]);
+			Debug.Log("<<<<<<<<<<<<<<<<<<<<<>>>>>>>>>>>>>>>>>>>>>selectedOpponentList [0] >>" + selectedOpponentList[0]);
 			if (isFoundAnyRejectorCard(selectedOpponentList))
 			{
 				GameManager._instance.pauseTimer();
@@ -570,7 +570,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Debug.Log("*****selectedOpponentList.Remove>>Player1");
+				Debug.Log("*****selectedOpponentList.Remove>>Player1");
 				emptyMoneyPlayers.Add("Player1");
 			}
 		}
@@ -596,7 +596,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Debug.Log("*****selectedOpponentList.Remove>>Player2");
+				Debug.Log("*****selectedOpponentList.Remove>>Player2");
 				emptyMoneyPlayers.Add("Player2");
 			}
 		}
@@ -622,7 +622,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Debug.Log("*****selectedOpponentList.Remove>>Player3");
+				Debug.Log("*****selectedOpponentList.Remove>>Player3");
 				emptyMoneyPlayers.Add("Player3");
 			}
 		}
@@ -694,7 +694,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					// only because moneyTotals is filled in the same Player1..Player5 order that
 					// the blocks above use.
 					lowestPlayers.Add("Player" + (p + 1).ToString());
-					UnityEngine.Debug.Log("+++++>>Player" + (p + 1));
+					Debug.Log("+++++>>Player" + (p + 1));
 				}
 			}
 		}
@@ -788,7 +788,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					propertyTotals.Add(propertyTotal);
 				}
 			}
-			UnityEngine.Debug.Log("Gandu gandu----------------------->>" + poorestPlayer);
+			Debug.Log("Gandu gandu----------------------->>" + poorestPlayer);
 			charityUser = poorestPlayer;
 		}
 		// The poorest player is dropped from the payer list, and so are players whose money total
@@ -806,10 +806,10 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		// The number of payments to wait for is whatever is left in the list after the removals.
 		// When nobody was removed, it includes every entry in playerIdList.
 		noOfPlayerHasToBePaid = selectedOpponentList.Count;
-		UnityEngine.Debug.Log("tempCharityUsertempCharityUsertempCharityUsertempCharityUsertempCharityUser>>" + charityUser);
+		Debug.Log("tempCharityUsertempCharityUsertempCharityUsertempCharityUsertempCharityUser>>" + charityUser);
 		for (int t = 0; t < selectedOpponentList.Count; t++)
 		{
-			UnityEngine.Debug.Log("*********>>" + selectedOpponentList[t]);
+			Debug.Log("*********>>" + selectedOpponentList[t]);
 		}
 		string myID = GameManager._instance.MyID;
 		// The chosen charity player is sent as the last argument, and the remaining payers are
