@@ -543,9 +543,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		int countedPlayers = 0;
 		List<int> moneyTotals = new List<int>();
 		List<string> emptyMoneyPlayers = new List<string>();
-		for (int j = 0; j < GameManager._instance.user1_moneyCards.Count; j++)
+		for (int i = 0; i < GameManager._instance.user1_moneyCards.Count; i++)
 		{
-			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user1_moneyCards[j], 0));
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user1_moneyCards[i], 0));
 			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
 			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
@@ -575,9 +575,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 		}
 		moneyTotal = 0;
-		for (int k = 0; k < GameManager._instance.user2_moneyCards.Count; k++)
+		for (int i = 0; i < GameManager._instance.user2_moneyCards.Count; i++)
 		{
-			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_moneyCards[k], 0));
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_moneyCards[i], 0));
 			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
 			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
@@ -601,9 +601,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 		}
 		moneyTotal = 0;
-		for (int l = 0; l < GameManager._instance.user3_moneyCards.Count; l++)
+		for (int i = 0; i < GameManager._instance.user3_moneyCards.Count; i++)
 		{
-			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_moneyCards[l], 0));
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_moneyCards[i], 0));
 			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
 			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
@@ -627,9 +627,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 		}
 		moneyTotal = 0;
-		for (int m = 0; m < GameManager._instance.user4_moneyCards.Count; m++)
+		for (int i = 0; i < GameManager._instance.user4_moneyCards.Count; i++)
 		{
-			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_moneyCards[m], 0));
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_moneyCards[i], 0));
 			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
 			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
@@ -652,9 +652,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			}
 		}
 		moneyTotal = 0;
-		for (int n = 0; n < GameManager._instance.user5_moneyCards.Count; n++)
+		for (int i = 0; i < GameManager._instance.user5_moneyCards.Count; i++)
 		{
-			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_moneyCards[n], 0));
+			int cardIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_moneyCards[i], 0));
 			Hashtable cardInfo = GameManager._instance.CardsInfo[cardIndex] as Hashtable;
 			moneyTotal += Convert.ToInt32(cardInfo["eachCardValue"]);
 		}
@@ -686,15 +686,15 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		}
 		else
 		{
-			for (int p = 0; p < moneyTotals.Count; p++)
+			for (int i = 0; i < moneyTotals.Count; i++)
 			{
-				if (moneyTotals[p] == lowestMoney)
+				if (moneyTotals[i] == lowestMoney)
 				{
-					// The list index p maps to a player name as "Player" + (p + 1). This holds
+					// The list index i maps to a player name as "Player" + (i + 1). This holds
 					// only because moneyTotals is filled in the same Player1..Player5 order that
 					// the blocks above use.
-					lowestPlayers.Add("Player" + (p + 1).ToString());
-					Debug.Log("+++++>>Player" + (p + 1));
+					lowestPlayers.Add("Player" + (i + 1).ToString());
+					Debug.Log("+++++>>Player" + (i + 1));
 				}
 			}
 		}
@@ -705,14 +705,14 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 			int propertyTotal = 0;
 			int lowestProperty = 5000;
 			string poorestPlayer = string.Empty;
-			for (int q = 0; q < lowestPlayers.Count; q++)
+			for (int i = 0; i < lowestPlayers.Count; i++)
 			{
-				if (lowestPlayers[q] == "Player1")
+				if (lowestPlayers[i] == "Player1")
 				{
 					propertyTotal = 0;
-					for (int r = 0; r < GameManager._instance.user1_propertyCards.Count; r++)
+					for (int j = 0; j < GameManager._instance.user1_propertyCards.Count; j++)
 					{
-						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user1_propertyCards[r], 0));
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user1_propertyCards[j], 0));
 						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
 						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
@@ -723,12 +723,12 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					}
 					propertyTotals.Add(propertyTotal);
 				}
-				if (lowestPlayers[q] == "Player2")
+				if (lowestPlayers[i] == "Player2")
 				{
 					propertyTotal = 0;
-					for (int r = 0; r < GameManager._instance.user2_propertyCards.Count; r++)
+					for (int j = 0; j < GameManager._instance.user2_propertyCards.Count; j++)
 					{
-						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_propertyCards[r], 0));
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user2_propertyCards[j], 0));
 						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
 						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
@@ -739,12 +739,12 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					}
 					propertyTotals.Add(propertyTotal);
 				}
-				if (lowestPlayers[q] == "Player3")
+				if (lowestPlayers[i] == "Player3")
 				{
 					propertyTotal = 0;
-					for (int r = 0; r < GameManager._instance.user3_propertyCards.Count; r++)
+					for (int j = 0; j < GameManager._instance.user3_propertyCards.Count; j++)
 					{
-						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_propertyCards[r], 0));
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user3_propertyCards[j], 0));
 						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
 						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
@@ -755,12 +755,12 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					}
 					propertyTotals.Add(propertyTotal);
 				}
-				if (lowestPlayers[q] == "Player4")
+				if (lowestPlayers[i] == "Player4")
 				{
 					propertyTotal = 0;
-					for (int r = 0; r < GameManager._instance.user4_propertyCards.Count; r++)
+					for (int j = 0; j < GameManager._instance.user4_propertyCards.Count; j++)
 					{
-						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_propertyCards[r], 0));
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user4_propertyCards[j], 0));
 						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
 						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
@@ -771,12 +771,12 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 					}
 					propertyTotals.Add(propertyTotal);
 				}
-				if (lowestPlayers[q] == "Player5")
+				if (lowestPlayers[i] == "Player5")
 				{
 					propertyTotal = 0;
-					for (int r = 0; r < GameManager._instance.user5_propertyCards.Count; r++)
+					for (int j = 0; j < GameManager._instance.user5_propertyCards.Count; j++)
 					{
-						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_propertyCards[r], 0));
+						int propIndex = int.Parse(GameManager._instance.convertSplitStrToStr(GameManager._instance.user5_propertyCards[j], 0));
 						Hashtable propInfo = GameManager._instance.CardsInfo[propIndex] as Hashtable;
 						propertyTotal += Convert.ToInt32(propInfo["eachCardValue"]);
 					}
@@ -796,9 +796,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		if (selectedOpponentList.IndexOf(charityUser) > -1 && charityUser.Length > 0)
 		{
 			selectedOpponentList.Remove(charityUser);
-			for (int s = 0; s < emptyMoneyPlayers.Count; s++)
+			for (int i = 0; i < emptyMoneyPlayers.Count; i++)
 			{
-				selectedOpponentList.Remove(emptyMoneyPlayers[s]);
+				selectedOpponentList.Remove(emptyMoneyPlayers[i]);
 			}
 			GameManager._instance.pauseTimer();
 			GameManager._instance.Invoke("restartTimer", Globals.TotalAdditionalTime + Globals.TotalEvtBufferTime);
@@ -807,9 +807,9 @@ public partial class ActionCardsLogicLib : MonoBehaviour
 		// When nobody was removed, it includes every entry in playerIdList.
 		noOfPlayerHasToBePaid = selectedOpponentList.Count;
 		Debug.Log("tempCharityUsertempCharityUsertempCharityUsertempCharityUsertempCharityUser>>" + charityUser);
-		for (int t = 0; t < selectedOpponentList.Count; t++)
+		for (int i = 0; i < selectedOpponentList.Count; i++)
 		{
-			Debug.Log("*********>>" + selectedOpponentList[t]);
+			Debug.Log("*********>>" + selectedOpponentList[i]);
 		}
 		string myID = GameManager._instance.MyID;
 		// The chosen charity player is sent as the last argument, and the remaining payers are
