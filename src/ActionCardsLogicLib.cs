@@ -143,7 +143,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         for (int i = 4; i < childCount; i++)
         {
             Debug.Log("HHHHHHHHHHHHHHHHHHHHHHHHHHHHHHHHHH>>" + GameManager._instance.actionCardAreaDummy.transform.GetChild(i));
-            UnityEngine.Object.Destroy(GameManager._instance.actionCardAreaDummy.transform.GetChild(i).gameObject);
+            Destroy(GameManager._instance.actionCardAreaDummy.transform.GetChild(i).gameObject);
         }
         // Cleared before placing so actionCardPlaced starts with no leftover temporary card.
         this.tempCardObj = null;
@@ -161,7 +161,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
         // A fresh card is built from the prefab named by the played card's indexId rather than
         // moving the played object, which is destroyed below.
         newCardObj = (Resources.Load(string.Format("myprefab/cards/{0}", PrefabRef._instance.totalPrefabCardArr[cardObjPlayed.GetComponent<Cards>().indexId])) as GameObject);
-        newCardObj = UnityEngine.Object.Instantiate(newCardObj);
+        newCardObj = Instantiate(newCardObj);
         // The clone must carry the same indexId so the ownership lists and prefab lookups still
         // refer to the same card.
         newCardObj.GetComponent<Cards>().IndexId = cardObjPlayed.GetComponent<Cards>().indexId;
@@ -200,7 +200,7 @@ public partial class ActionCardsLogicLib : MonoBehaviour
             GameManager._instance.user5.Add(cardObjPlayed.GetComponent<Cards>().indexId);
         }
         Debug.Log("GGGGGGGGGGGGGGGGGGG >>> revertTheActionCardToHand>>");
-        UnityEngine.Object.Destroy(cardObjPlayed);
+        Destroy(cardObjPlayed);
         // The played card is assumed to be the last entry of deckCards; removing the last item
         // undoes that push. Throws if deckCards is empty.
         GameManager._instance.deckCards.RemoveAt(GameManager._instance.deckCards.Count - 1);
